@@ -1,0 +1,16 @@
+using System.Collections;
+ 
+public static class CoroutineUtil
+{
+    /// <summary>
+    /// Counts unscaled real time, so it still ends while Time.timeScale is 0.
+    /// </summary>
+    public static IEnumerator WaitForRealSeconds(float time)
+    {
+        float start = UnityEngine.Time.realtimeSinceStartup;
+        while (UnityEngine.Time.realtimeSinceStartup < start + time)
+        {
+            yield return null;
+        }
+    }
+}

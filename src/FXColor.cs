@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class FXColor : MonoBehaviour {
+
+    public static Color yellow = new Color(255, 218, 0);
+}
