@@ -133,7 +133,7 @@ public class CardPopulator : MonoBehaviour {
         {
             // Default-class cards count as owned for display, so the backing stays hidden for
             // them.
-            if (Singleton<InventoryManager>.Instance.IsOwned(_thisCard._guid) || _thisCard._class == CardClass.Default)
+            if (Singleton<InventoryManager>.Instance.IsOwned(_thisCard._guid) || _thisCard._class == CardClass.Starting)
             {
                 cardbacking.SetActive(false);
             }
@@ -146,7 +146,7 @@ public class CardPopulator : MonoBehaviour {
         // hide all the information if I don't own the card
         if (Singleton<InventoryManager>.Instance.IsOwned(_thisCard._guid) == false
             && _thisCard._type != CardType.Reward
-            && _thisCard._class != CardClass.Default
+            && _thisCard._class != CardClass.Starting
             )
         {
             if (_thisCard._type != CardType.Stage)

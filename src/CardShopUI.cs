@@ -614,7 +614,7 @@ public class CardShopUI : MonoBehaviour
     /// </summary>
     public Sprite GetCardBackground(CardClass _class)
     {
-        if(_class==CardClass.Common || _class==CardClass.Default)
+        if(_class==CardClass.Common || _class==CardClass.Starting)
         {
             return _commonSprite;
         }

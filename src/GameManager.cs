@@ -1400,9 +1400,9 @@ public class GameManager : Singleton<GameManager> {
             Football.Position = Football.GetRandomPosition();
         }
 
-		// Wind only applies from the WindIntro tutorial stage onward; earlier stages shoot with
+		// Wind only applies from the WindHit1 tutorial stage onward; earlier stages shoot with
 		// zero wind.
-		if(TutorialStage >= TutorialEnum.WindIntro) {
+		if(TutorialStage >= TutorialEnum.WindHit1) {
 			float newMultiplier = 2.1f;
 			// Centres the random wind around zero and scales it by 2.1. With defaults 0..10, Range
 			// gives 0..10 minus 5, times 2.1, which is -10.5..10.5. With windy (3..16) it is

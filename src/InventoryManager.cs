@@ -4,7 +4,7 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using DoozyUI;
-using CardLogic;
+using static CardLogic;
 using UnityEngine.Analytics;
 using UnityEngine.Advertisements;
 
@@ -233,6 +233,22 @@ public class InventoryManager : Singleton<InventoryManager>
             // de-duplicates case-insensitively. Throws if any of the three cards is null.
             return new HashSet<string>((string.Format("{0} {1} {2}", _settings.BallCard._gameplay, _settings.PlayerCard._gameplay, _settings.StadiumCard._gameplay)).ToLowerInvariant().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Distinct(), StringComparer.InvariantCultureIgnoreCase);
         }
+    }
+
+    public static class MODIFIERS
+    {
+        public const string streaker = "streaker", chicken = "chicken", hare = "hare", slowmo = "slowmo",
+            heavy = "heavy", light = "light", basketball = "basketball", sticky = "sticky",
+            starboost1 = "starboost1", rainolives = "rainolives", windy = "windy",
+            bullettime = "bullettime", invisible = "invisible", blueeffect = "blueeffect",
+            blackandwhite = "blackandwhite", rainbow = "rainbow", darkthunder = "darkthunder",
+            golden = "golden", eyepatch = "eyepatch", nutsbolts = "nutsbolts", ufo = "ufo",
+            raintennis = "raintennis", snow = "snow", rainbones = "rainbones",
+            confetti = "confetti", rain = "rain", fire = "fire", tomato = "tomato",
+            zombie = "zombie", poo = "poo", egg = "egg", watermelon = "watermelon",
+            worldcup = "worldcup", bomb = "bomb", formula = "formula", giant = "giant",
+            tiny = "tiny", cows = "cows", fountains = "fountains", magician = "magician",
+            mouse = "mouse";
     }
 
     public InventorySettings GetSettings()

@@ -48,7 +48,7 @@ public class UFOFlyFX : MonoBehaviour
 			
 			float _s = 1;
 			// Scale is random between 0.5 and 2, except in the LOSE state, where it stays 1.
-			if(Singleton<GameManager>.Instance.State != GameState.LOSE){
+			if(Singleton<GameManager>.Instance.State != GameState.End){
 				_s = Random.Range(.5f,2f);
 			}
 			

@@ -1,0 +1,102 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Example
+{
+    /// <summary>The typed commands: what a player's taps, swipes and keys do, and a plain renderer of the labels.</summary>
+    public class Commands
+    {
+        static readonly Assembly game = typeof(GameManager).Assembly;
+
+        public void Start()
+        {
+            Engine.LoadScene(Scene.Build);
+            Engine.Frame();
+        }
+
+        public void Run(string line)
+        {
+            string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) return;
+            try
+            {
+                switch (words[0])
+                {
+                    case "wait": Engine.Run(Number(words[1])); break;
+                    case "press": Press(words.Skip(1).ToArray()); Engine.Frame(); break;
+                    case "drag": Drag(Number(words[1]), Number(words[2]), Number(words[3]), Number(words[4])); break;
+                    case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1])); Engine.Frame(); break;
+                    case "screen": Console.WriteLine(Screen()); break;
+                    case "quit": Engine.Quit(); break;
+                    default: Console.WriteLine("Unknown command: " + words[0]); break;
+                }
+            }
+            catch (Exception e) when (!(e is TargetInvocationException))
+            {
+                Console.WriteLine("Cannot run '" + line + "': " + e.Message);
+            }
+        }
+
+        static float Number(string word) { return float.Parse(word, CultureInfo.InvariantCulture); }
+
+        void Press(string[] words)
+        {
+            int at = words[0].Contains('.') ? 0 : 1;
+            string[] call = words[at].Split('.');
+            Type type = game.GetType(call[0]) ?? typeof(Engine).Assembly.GetTypes().First(t => t.Name == call[0]);
+            Component target = at == 1 ? Find(words[0]).GetComponent(type) : UnityEngine.Object.FindObjectOfType(type) as Component;
+            if (target == null) throw new ArgumentException("no " + call[0] + (at == 1 ? " on " + words[0] : " in the scene"));
+            string[] args = words.Skip(at + 1).ToArray();
+            MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .First(m => m.Name == call[1] && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
+            object[] values = method.GetParameters().Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+            method.Invoke(target, values);
+        }
+
+        static object Convert(string word, Type type)
+        {
+            if (typeof(Component).IsAssignableFrom(type)) return Find(word).GetComponent(type);
+            if (type == typeof(GameObject)) return Find(word);
+            if (type.IsEnum) return Enum.Parse(type, word);
+            return System.Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>An object by path or name, the active one first.</summary>
+        public static GameObject Find(string name)
+        {
+            GameObject found = name.Contains('/') ? GameObject.Find(name) : null;
+            found = found ?? Engine.SceneObjects().Where(g => g.name == name || Path(g) == name).OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
+            if (found == null) throw new ArgumentException("no object " + name);
+            return found;
+        }
+
+        void Drag(float x0, float y0, float x1, float y1)
+        {
+            const int steps = 6;
+            for (int i = 0; i <= steps; i++)
+            {
+                Input.SetMouse(new Vector3(x0 + (x1 - x0) * i / steps, y0 + (y1 - y0) * i / steps, 0), true);
+                Engine.Frame();
+            }
+            Input.SetMouse(new Vector3(x1, y1, 0), false);
+            Engine.Frame();
+        }
+
+        /// <summary>The plain renderer: the path and text of every active label.</summary>
+        public static string Screen()
+        {
+            return string.Join("\n", Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g =>
+                g.GetComponents<UILabel>().Where(l => l.enabled).Select(l => Path(g) + ": " + l.text)
+                .Concat(g.GetComponents<Text>().Where(t => t.enabled).Select(t => Path(g) + ": " + t.text))));
+        }
+
+        public static string Path(GameObject g)
+        {
+            return g.transform.parent == null ? "/" + g.name : Path(g.transform.parent.gameObject) + "/" + g.name;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for UnityEngine.WWW: a plain stand-in with no network; every request is done at once with an error and nothing leaves the machine.
+namespace UnityEngine
+{
+    public class WWW
+    {
+        public WWW(string url)
+        {
+            error = "No network: " + url;
+        }
+
+        public bool isDone
+        {
+            get { return true; }
+        }
+
+        public string error { get; }
+    }
+}
