@@ -134,6 +134,12 @@ namespace Example
             Set(menu, "dailySpecialCardPop", CardFace("DailyCard", menuPanel));
             Set(menu, "dailySpecialInCardShop", CardFace("DailyCardInShop", shop._container));
 
+            // The store's products, as the billing service would list them.
+            foreach (var product in new[] { ("startshopiap1", "500 Stars", "$0.99"), ("startshopiap1special", "Daily 1,500 Stars", "$1.99"),
+                ("startshopiap2", "2,000 Stars", "$2.99"), ("startshopiap2special", "Daily 6,000 Stars", "$4.99"), ("startshopiap3", "8,000 Stars", "$7.99"),
+                ("startshopiap3special", "Daily 24,000 Stars", "$14.99"), ("giftpick1", "Pick Another", "$0.99"), ("giftpick2", "Pick Another Again", "$1.99") })
+                UM_InAppPurchaseManager.InAppProducts.Add(new UM_InAppProduct { id = product.Item1, DisplayName = product.Item2, LocalizedPrice = product.Item3 });
+
             // Star shop, options, messages, tutorial, end screens and stores.
             var starShop = Add<StarShopUI>("StarShop", ui);
             Set(starShop, "allShopItems", new[] { "startshopiap1", "startshopiap1special", "startshopiap2", "startshopiap2special", "startshopiap3", "startshopiap3special" }
@@ -141,6 +147,7 @@ namespace Example
             Add<OptionsScreen>("Options", ui);
             Add<MessageBoxController>("MessageBox", ui);
             var tutorial = Add<TutorialVisualController>("Tutorial", ui);
+            Set(tutorial, "mainMenuAlphaPanel", menuPanel.GetComponent<UIPanel>());
             Set(tutorial, "firstTicks", Enumerable.Range(0, 3).Select(i => Add<TweenFillHelper>("Tick" + i, tutorial.gameObject)).ToArray());
             Set(tutorial, "withWindTicks", Enumerable.Range(0, 3).Select(i => Add<TweenFillHelper>("WindTick" + i, tutorial.gameObject)).ToArray());
             Add<GameOverScreen>("GameOver", ui, false);

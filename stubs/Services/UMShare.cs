@@ -5,11 +5,11 @@ public static class UM_ShareUtility
 {
     public static void ShareMedia(string caption, string message, Texture2D image)
     {
-        Debug.Log("Share: " + caption + " - " + message);
+        Debug.Log(("Share: " + caption + " - " + message).Replace("\n", " "));
     }
 
     public static void SendMail(string subject, string body, string recipients, Texture2D image)
     {
-        Debug.Log("Mail to " + recipients + ": " + subject + " - " + body);
+        Debug.Log(("Mail to " + recipients + ": " + subject + " - " + body).Replace("\n", " "));
     }
 }

@@ -57,6 +57,7 @@ namespace UnityEngine
 
     public class Material : Object
     {
+        // Immutable, so a copy made by Instantiate never shares later changes with its original.
         private ImmutableDictionary<string, float> floats = ImmutableDictionary<string, float>.Empty;
 
         public Material(Shader shader)
