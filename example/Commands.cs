@@ -48,7 +48,8 @@ namespace Example
             int at = words[0].Contains('.') ? 0 : 1;
             string[] call = words[at].Split('.');
             Type type = game.GetType(call[0]) ?? typeof(Engine).Assembly.GetTypes().First(t => t.Name == call[0]);
-            Component target = at == 1 ? Find(words[0]).GetComponent(type) : UnityEngine.Object.FindObjectOfType(type) as Component;
+            Component target = at == 1 ? Find(words[0]).GetComponent(type)
+                : UnityEngine.Object.FindObjectOfType(type) as Component ?? Engine.SceneObjects().Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
             if (target == null) throw new ArgumentException("no " + call[0] + (at == 1 ? " on " + words[0] : " in the scene"));
             string[] args = words.Skip(at + 1).ToArray();
             MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)

@@ -66,7 +66,7 @@ namespace Example
             cameraObject.AddComponent<AudioListener>();
             var cameraController = cameraObject.AddComponent<CameraController>();
             Set(cameraController, "_camera", camera);
-            cameraObject.AddComponent<CameraEffects>();
+            cameraObject.AddComponent<CameraEffects>()._correction = cameraObject.AddComponent<UnityStandardAssets.ImageEffects.ColorCorrectionCurves>();
             cameraObject.AddComponent<ColourTone>();
             Set(game, "mainCamera", camera);
             Set(game, "crossbarCamera", Add<Camera>("CrossbarCamera"));
@@ -78,7 +78,11 @@ namespace Example
             Set(game, "_crossbar", stadium.GetComponent<Stadium>().crossBar);
             Set(game, "_goal", stadium.GetComponent<Stadium>().crossBar.transform.parent.gameObject);
             game.splatObject = Node("Splat", cameraObject);
-            game.splatObject.AddComponent<SplatObjectMaterialHolder>();
+            var splat = game.splatObject.AddComponent<SplatObjectMaterialHolder>();
+            foreach (string kind in new[] { "tomato", "zombie", "poo", "egg", "watermeloooon" }) Set(splat, kind + "Texture", new Texture2D(4, 4) { name = kind });
+            var lightening = Add<LighteningFX>("Lightening", cameraObject);
+            lightening._pitchCamera = camera;
+            Add<SceneEffects>("SceneEffects", cameraObject);
 
             // The UI kit's root.
             GameObject ui = Node("UI Root");
@@ -89,13 +93,15 @@ namespace Example
             menuPanel.AddComponent<UIPanel>();
             var menuAlpha = menuPanel.AddComponent<TweenAlpha>();
             menuAlpha.enabled = false;
-            Node("Panel", menuPanel);
+            menuAlpha.to = 0;
+            GameObject menuContent = Node("Panel", menuPanel);
+            Set(Add<UILabel>("Title", menuContent).gameObject.AddComponent<LocalisationHelper>(), "locKey", "Notification_Title");
             Set(menu, "mainMenuAlphaTween", menuAlpha);
             Set(menu, "mainMenuMainPanel", menuPanel.GetComponent<UIPanel>());
             var ballSprite = Add<UI2DSprite>("BallSprite", menuPanel);
             ballSprite.sprite2D = Blank();
             Set(menu, "ballSprite", ballSprite);
-            var giftCount = Add<GiftCountFX>("GiftCount", menuPanel);
+            var giftCount = Add<GiftCountFX>("GiftCount", menuContent);
             var gameOverGiftCount = Add<GiftCountFX>("GameOverGiftCount", menuPanel);
             Set(menu, "giftCountFX", giftCount);
             Set(menu, "GOgiftCountFX", gameOverGiftCount);
@@ -105,21 +111,104 @@ namespace Example
             Set(input, "barFillAmount", powerBar);
             var inGame = Add<InGameUIController>("InGame", ui, false);
             Set(menu, "inGameUI", inGame.gameObject);
+            foreach (string effect in new[] { "levelupTweener", "levelupDescTweener", "backingBar" })
+            {
+                var label = Add<UILabel>(effect, inGame.gameObject);
+                var labelEffect = label.gameObject.AddComponent<UILabelAlphaEffect>();
+                labelEffect.label = label;
+                Set(inGame, effect, labelEffect);
+            }
             Add<UIController>("CrossbarView", ui);
 
-            // The gift shop and its four cards, whose position tweens start at distinct x.
+            // The gift shop and its four cards, whose position tweens start at distinct x; the menu's gift box with its
+            // countdown, glow, fade-out and upgrade animation; the popups and labels of the shop.
             var gift = Add<GiftShopUI>("GiftShop", ui);
             gift._container = Node("Container", gift.gameObject, false);
-            Set(gift, "giftBoxTextures", Enumerable.Range(0, Enum.GetValues(typeof(GiftQuality)).Length).Select(i => Blank()).ToArray());
+            Set(gift, "giftBoxTextures", Enum.GetNames(typeof(GiftQuality)).Select(q => { Sprite s = Blank(); s.name = q; return s; }).ToArray());
             gift._giftCounter = giftCount;
             gift._giftCounterGameOverScreen = gameOverGiftCount;
+            gift.gameObject.AddComponent<UIWidget>();
+            gift._alpha = gift.gameObject.AddComponent<UITweenAlpha>();
+            foreach (GiftCountFX count in new[] { giftCount, gameOverGiftCount })
+            {
+                count._giftbox = Add<UI2DSprite>("GiftBox", count == giftCount ? menuContent : count.gameObject);
+                count._glow = Add<GiftGlowFX>("Glow", count.gameObject);
+                count._glow._giftbox = count._giftbox;
+                count._openNowContainer = Node("OpenNow", count.gameObject);
+                count._openNowCost = Add<UILabel>("Cost", count._openNowContainer);
+            }
+            Set(gift, "mainmenuGiftTexture", giftCount._giftbox);
+            Set(gift, "gameOverGiftTexture", gameOverGiftCount._giftbox);
+            var upgrade = Add<UpgradeGiftBox>("GiftBoxUpgrade", menuContent, false);
+            var flipBox = upgrade.gameObject.AddComponent<TweenScale>();
+            flipBox.to = new Vector3(-1, 1, 1);
+            flipBox.enabled = false;
+            flipBox.onFinished.Add(new EventDelegate(upgrade, "FinishedTween"));
+            Set(upgrade, "scaleTweener", flipBox);
+            Set(upgrade, "confettis", Add<ParticleSystem>("Confetti", upgrade.gameObject, false));
+            Set(gift, "upgradeAnims", upgrade);
+            var boxOut = giftCount._giftbox.gameObject.AddComponent<TweenAlpha>();
+            boxOut.to = 0;
+            boxOut.enabled = false;
+            boxOut.onFinished.Add(new EventDelegate(menu, "ShakingFinished"));
+            Set(menu, "boxAlphaOut", boxOut);
+            Set(menu, "giftBoxBackButton", Node("GiftBackButton", menuContent, false));
+            Set(menu, "giftTitle", Node("GiftTitle", menuContent, false));
+            var menuFadeForGift = Add<UIWidget>("FadeForGift", menuPanel).gameObject.AddComponent<TweenAlpha>();
+            menuFadeForGift.to = 0;
+            menuFadeForGift.enabled = false;
+            Set(menu, "mainMenuAlphaTweenForGift", menuFadeForGift);
+            var upgradeOverlay = Overlay("GiftUpgradeOverlay", gift.gameObject);
+            Set(gift, "giftUpgradePurchaseOverlay", upgradeOverlay);
+            Set(gift, "giftUpgradeCostLabel", Add<UILabel>("Cost", upgradeOverlay.gameObject));
+            Set(gift, "buttonSmallGiftBox", Add<UITexture>("CurrentBox", upgradeOverlay.gameObject));
+            Set(gift, "buttonLargeGiftBox", Add<UITexture>("NextBox", upgradeOverlay.gameObject));
+            Set(gift, "starPurchaseOverlayTween", Overlay("StarPurchaseOverlay", gift.gameObject));
+            Set(gift, "loadingScreen", Node("LoadingScreen", gift.gameObject, false));
+            Set(gift, "homeButton", Add<UIButton>("HomeButton", gift._container).gameObject);
+            GameObject pickAgain = Add<UIButton>("PickAgainButton", gift._container).gameObject;
+            pickAgain.AddComponent<TweenAlpha>().enabled = false;
+            Set(gift, "pickAgainButton", pickAgain);
+            Set(gift, "pickAgainVidIcon", Node("VideoIcon", pickAgain));
+            foreach (int n in new[] { 1, 2 })
+            {
+                GameObject iap = Node("IAP" + n, pickAgain);
+                Set(gift, "pickAgainIAP" + n, iap);
+                Set(gift, "pickAgainIAP" + n + "Label", Add<UILabel>("Price", iap));
+            }
+            Set(gift, "watchAdContainer", Overlay("WatchAdPopup", gift._container));
+            foreach (string popup in new[] { "first", "second" })
+            {
+                var tween = Overlay(popup + "IAPPopup", gift._container);
+                Set(gift, popup + "IAPPopup", tween);
+                Set(gift, popup + "IAPLabel", Add<UILabel>("Message", tween.gameObject));
+            }
+            Set(gift, "amountOfPicksLabel", Add<UILabel>("PicksLeft", gift._container));
+            GameObject message = Node("OverlayMessaging", gift._container, false);
+            Set(gift, "overlayMessaging", message);
+            foreach (string label in new[] { "overlayMessagingLabel", "newCardLabel", "starsWonLabel" }) Set(gift, label, Add<UILabel>(label, message));
+            Set(gift, "overlayConfetti", Add<ParticleSystem>("Confetti", message));
+            Set(gift, "overlayStars", Add<ParticleSystem>("Stars", message));
             for (int i = 0; i < 4; i++)
             {
                 var card = Add<ShopCardExtras>("ShopCard" + i, gift._container);
-                var tween = Add<TweenPosition>("Tween", card.gameObject);
+                var tween = card.gameObject.AddComponent<TweenPosition>();
                 tween.from = new Vector3(-450 + 300 * i, 0, 0);
                 tween.enabled = false;
+                card.transform.localPosition = tween.from;
                 Set(card, "tweenPosition", tween);
+                var flip = card.gameObject.AddComponent<TweenRotation>();
+                flip.to = new Vector3(0, 180, 0);
+                flip.enabled = false;
+                Set(card, "tweenRotation", flip);
+                var fade = card.gameObject.AddComponent<TweenAlpha>();
+                fade.to = 0;
+                fade.enabled = false;
+                Set(card, "tweenAlpha", fade);
+                var grow = card.gameObject.AddComponent<TweenScale>();
+                grow.enabled = false;
+                Set(card, "tweenScale", grow);
+                card._sheen = Add<SheenFX>("Sheen", card.gameObject);
                 card.cardPopulator = CardFace("Card", card.gameObject);
                 card.boxCollider = card.cardPopulator.GetComponent<BoxCollider>();
                 gift.allShopCards[i] = card;
@@ -130,8 +219,17 @@ namespace Example
             shop._container = Node("Container", shop.gameObject, false);
             shop._cardContainer = Node("Cards", shop._container).transform;
             shop._cardPrefab = Engine.MakeAsset(CardFace("CardPrefab", null).gameObject);
+            shop.gameObject.AddComponent<UIWidget>();
+            shop._alpha = shop.gameObject.AddComponent<UITweenAlpha>();
+            foreach (string field in new[] { "charsLabel", "ballsLabel", "stagesLabel" }) Set(shop, field, Add<UILabel>(field, shop._container));
+            foreach (string field in new[] { "charsProgress", "ballsProgress", "stagesProgress" }) Set(shop, field, Add<UIProgressBar>(field, shop._container));
+            shop._selectUI = Node("SelectUI", shop._container);
+            Node("SelectButton", shop._selectUI);
+            shop._purchaseUI = Node("PurchaseUI", shop._container);
+            shop._purchaseStarText = Add<UILabel>("StarCost", Node("StarButton", shop._purchaseUI));
+            shop._purchasePriceText = Add<UILabel>("Price", Node("PriceButton", shop._purchaseUI));
             shop.gameOverScreenCard = CardFace("GameOverCard", shop.gameObject);
-            Set(menu, "dailySpecialCardPop", CardFace("DailyCard", menuPanel));
+            Set(menu, "dailySpecialCardPop", CardFace("DailyCard", menuContent));
             Set(menu, "dailySpecialInCardShop", CardFace("DailyCardInShop", shop._container));
 
             // The store's products, as the billing service would list them.
@@ -142,21 +240,43 @@ namespace Example
 
             // Star shop, options, messages, tutorial, end screens and stores.
             var starShop = Add<StarShopUI>("StarShop", ui);
+            GameObject starShopContainer = Node("Container", starShop.gameObject, false);
+            Set(starShop, "mainContainer", starShopContainer);
+            Set(starShop, "mainTweenPos", starShopContainer.AddComponent<TweenPosition>());
+            starShopContainer.GetComponent<TweenPosition>().enabled = false;
+            Set(starShop.gameObject.AddComponent<IAPController>(), "loadingScreen", Node("LoadingScreen", starShop.gameObject, false));
             Set(starShop, "allShopItems", new[] { "startshopiap1", "startshopiap1special", "startshopiap2", "startshopiap2special", "startshopiap3", "startshopiap3special" }
-                .Select(id => { var item = Add<StarShopSingleItem>(id, starShop.gameObject); item.uniqueID = id; return item; }).ToArray());
-            Add<OptionsScreen>("Options", ui);
+                .Select(id => { var item = Add<StarShopSingleItem>(id, starShopContainer); item.uniqueID = id; return item; }).ToArray());
+            Add<OptionsScreen>("Options", ui, false);
+            Set(game, "makeYouFeelPopup", Node("RateMePopup", ui, false));
             Add<MessageBoxController>("MessageBox", ui);
             var tutorial = Add<TutorialVisualController>("Tutorial", ui);
             Set(tutorial, "mainMenuAlphaPanel", menuPanel.GetComponent<UIPanel>());
-            Set(tutorial, "firstTicks", Enumerable.Range(0, 3).Select(i => Add<TweenFillHelper>("Tick" + i, tutorial.gameObject)).ToArray());
-            Set(tutorial, "withWindTicks", Enumerable.Range(0, 3).Select(i => Add<TweenFillHelper>("WindTick" + i, tutorial.gameObject)).ToArray());
-            Add<GameOverScreen>("GameOver", ui, false);
-            Add<NewCardsWonScreen>("NewCardsWon", ui, false);
-            Add<PlayerStore>("PlayerStore", ui, false);
+            Func<string, string, string, GameObject> step = (field, name, text) => { GameObject g = Node(name, tutorial.gameObject, false); Add<UILabel>("Message", g).text = text; Set(tutorial, field, g); return g; };
+            step("mainMenuTutorialOverlay", "Welcome", "Tap to play and hit the crossbar!");
+            GameObject noWind = step("perfectShotsNoWindGO", "NoWind", "Hit the crossbar 3 times");
+            GameObject withWind = step("perfectShotsWithWingGO", "WithWind", "Now with wind: 3 more hits");
+            step("giftBoxSequence", "GiftBox", "Tap your free gift");
+            step("cardSelect", "CardSelect", "Open your card collection");
+            Func<GameObject, int, TweenFillHelper> tick = (panel, i) => { var t = Add<TweenFillHelper>("Tick" + i, panel); var fill = Add<UISprite>("Fill", t.gameObject); fill.fillAmount = 0; Set(t, "spriteToFill", fill); return t; };
+            Set(tutorial, "firstTicks", Enumerable.Range(0, 3).Select(i => tick(noWind, i)).ToArray());
+            Set(tutorial, "withWindTicks", Enumerable.Range(0, 3).Select(i => tick(withWind, i)).ToArray());
+            gameOverGiftCount.transform.SetParent(Add<GameOverScreen>("GameOver", ui, false).transform, false);
+            shop.gameOverScreenCard.transform.SetParent(gameOverGiftCount.transform.parent, false);
+            Set(Add<NewCardsWonScreen>("NewCardsWon", ui, false), "genericCardPrefab", shop._cardPrefab);
+            var playerStore = Add<PlayerStore>("PlayerStore", ui, false);
+            Set(playerStore, "playerCard", Engine.MakeAsset(new GameObject("PlayerCard", typeof(PlayerCardPopulator))));
+            GameObject buyPlayer = Node("BuyButton", playerStore.gameObject);
+            Set(playerStore, "buyButton", buyPlayer);
+            Set(playerStore, "buyButtonCostLabel", Add<UILabel>("Cost", buyPlayer));
             var cardPick = Add<CardShopTemp>("CardPick", ui, false);
             Set(cardPick, "allCards", Enumerable.Range(0, 3).Select(i => Add<TempCardShopCard>("TempCard" + i, cardPick.gameObject)).ToArray());
-            Add<WindVisualController>("Wind", ui);
-            Set(game, "tutorialWindVisualController", Add<WindVisualController>("TutorialWind", tutorial.gameObject));
+            foreach (var wind in new[] { Add<WindVisualController>("Wind", inGame.gameObject), Add<WindVisualController>("TutorialWind", withWind) })
+            {
+                Set(game, wind.name == "Wind" ? "windVisualController" : "tutorialWindVisualController", wind);
+                foreach (string arrow in new[] { "windArrow", "windArrow2", "topWindArrow", "topWindArrow2" }) Set(wind, arrow, Add<WindArrow>(arrow, wind.gameObject));
+            }
+            Set(tutorial, "windObject", inGame.transform.Find("Wind").gameObject);
 
             // The new UI: /UINew/MainMenu with Container, /UINew/InGame whose first child has StarPointPanel/Image.
             GameObject uiNew = new GameObject("UINew", typeof(RectTransform));
@@ -164,7 +284,7 @@ namespace Example
             newMenu.transform.SetParent(uiNew.transform, false);
             newMenu.AddComponent<CanvasGroup>();
             newMenu.AddComponent<UINewMainMenu>();
-            Node("Container", newMenu);
+            Set(Add<Text>("Title", Node("Container", newMenu)).gameObject.AddComponent<LocalisationHelperUGUI>(), "locKey", "Notification_Title");
             GameObject newInGame = new GameObject("InGame", typeof(RectTransform));
             newInGame.transform.SetParent(uiNew.transform, false);
             GameObject inGamePanel = Node("Panel", newInGame, false);
@@ -172,6 +292,16 @@ namespace Example
             GameObject counter = Node("StarsCounter", inGamePanel);
             counter.AddComponent<UINewInGameStarsCounter>();
             Add<Text>("Text", counter);
+        }
+
+        /// <summary>A popup that fades in from nothing.</summary>
+        static TweenAlpha Overlay(string name, GameObject parent)
+        {
+            var tween = Add<TweenAlpha>(name, parent);
+            tween.gameObject.AddComponent<UIWidget>().alpha = 0;
+            tween.from = 0;
+            tween.enabled = false;
+            return tween;
         }
 
         /// <summary>A card face: the populator and the widgets it fills.</summary>
@@ -186,6 +316,11 @@ namespace Example
             graphic.sprite2D = Blank();
             graphic.material = new Material(Shader.Find("Unlit/Transparent Colored"));
             card._graphic = graphic;
+            card.selectedSprite = Add<UISprite>("Selected", card.gameObject, false);
+            card.comingSoonBand = Add<UITexture>("ComingSoon", card.gameObject, false);
+            card.unlocksBanner = Node("UnlocksBanner", card.gameObject, false);
+            card.unlocksAtTitle = Add<UILabel>("UnlocksAtTitle", card.unlocksBanner);
+            card.unlocksAtLevelLabel = Add<UILabel>("UnlocksAtLevel", card.unlocksBanner);
             card.gameObject.AddComponent<BoxCollider>();
             return card;
         }
@@ -194,8 +329,11 @@ namespace Example
         static void Prefabs()
         {
             GameObject ball = Node("Football");
-            ball.AddComponent<Rigidbody>();
-            ball.AddComponent<SphereCollider>().radius = 0.11f;
+            var body = ball.AddComponent<Rigidbody>();
+            body.isKinematic = true;
+            var ballCollider = ball.AddComponent<SphereCollider>();
+            ballCollider.radius = 0.11f;
+            ballCollider.material.bounciness = 0.5f;
             var football = ball.AddComponent<Football>();
             football._positions.AddRange(new[] { new Vector3(0, 0.11f, -11), new Vector3(-6, 0.11f, -14), new Vector3(6, 0.11f, -14),
                 new Vector3(-10, 0.11f, -18), new Vector3(10, 0.11f, -18), new Vector3(0, 0.11f, -20), new Vector3(-4, 0.11f, -25), new Vector3(4, 0.11f, -25) });

@@ -752,9 +752,9 @@ public class GameManager : Singleton<GameManager> {
                 case InventoryManager.MODIFIERS.worldcup:
                      // The object's name is used as a marker of the loaded logo, so the texture is
                      // only reloaded when it actually changes.
+                     tempWorldCup = true;
                      if (gameTitleSprite.gameObject.name != "gameTitleChampion") {
                         gameTitleSprite.mainTexture = Resources.Load("gameTitleChampion") as Texture2D;
-                        tempWorldCup = true;
                         gameTitleSprite.gameObject.name = "gameTitleChampion";
                      }
                     break;
@@ -808,8 +808,7 @@ public class GameManager : Singleton<GameManager> {
             }
         }
 
-        // Restores the normal logo only when it is not already showing and worldcup did not load
-        // the champion logo during this call.
+        // Restores the normal logo only when it is not already showing and worldcup is not active.
         if (!tempWorldCup) {
             if (gameTitleSprite.gameObject.name != "normalLogo") {
                 gameTitleSprite.gameObject.name = "normalLogo";

@@ -84,14 +84,15 @@ public class MainMenuManager : MonoBehaviour {
 
 	private void Update () {
 		// While the gift box back button is showing, Escape closes the gift instead of quitting.
-		// Quitting happens only when the menu tween value is above zero and no gift is open.
+		// Quitting happens only when the menu tween value is above zero and no gift, star shop or
+		// options panel is open.
 		if (giftBoxBackButton.activeSelf) {
 			if (Input.GetKeyDown (KeyCode.Escape)) {
 				ShakingFinished();
 				ShowHeyPlay();
 			}
 		}
-		else if (mainMenuAlphaTween.value > 0 && Input.GetKeyDown (KeyCode.Escape)) {
+		else if (mainMenuAlphaTween.value > 0 && Input.GetKeyDown (KeyCode.Escape) && !_Common._STARSHOP.isStarShopOpen && !_Common._OPTIONS.isOptionsOpen) {
 			Debug.Log("HIHI");
 			Application.Quit();
 		}
@@ -397,9 +398,13 @@ public class MainMenuManager : MonoBehaviour {
 	}
 
 	public void OpenPlayerStore() {
+		DismissMainMenu();
+		playerStore.gameObject.SetActive(true);
 	}
 
 	public void OpenCardStore() {
+		DismissMainMenu();
+		cardStore.gameObject.SetActive(true);
 	}
 
 	public void OpenBallStore() {

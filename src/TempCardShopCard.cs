@@ -22,6 +22,7 @@ public class TempCardShopCard : MonoBehaviour {
             alphaTween.PlayForward();
 
             DisableButton();
+            cardShop.PickACard();
         }
 
     }

@@ -6,36 +6,33 @@ using UnitySocial.Entities;
 
 namespace UnitySocial
 {
-    public class SocialEvent
+    // A list of listeners, so that a new start of the game (Engine.Reset) clears them as a new process would.
+    public class SocialEvent : List<Action>
     {
-        private readonly List<Action> _listeners = new List<Action>();
-
         public void AddListener(Action listener)
         {
-            _listeners.Add(listener);
+            Add(listener);
         }
 
         public void Invoke()
         {
-            foreach (Action listener in _listeners.ToArray())
+            foreach (Action listener in ToArray())
             {
                 listener();
             }
         }
     }
 
-    public class SocialEvent<T>
+    public class SocialEvent<T> : List<Action<T>>
     {
-        private readonly List<Action<T>> _listeners = new List<Action<T>>();
-
         public void AddListener(Action<T> listener)
         {
-            _listeners.Add(listener);
+            Add(listener);
         }
 
         public void Invoke(T arg)
         {
-            foreach (Action<T> listener in _listeners.ToArray())
+            foreach (Action<T> listener in ToArray())
             {
                 listener(arg);
             }

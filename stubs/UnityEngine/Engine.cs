@@ -108,8 +108,9 @@ namespace UnityEngine
             foreach (var pair in statics)
             {
                 object first = pair.Value;
-                bool fresh = first != null && (first.GetType() == typeof(object) || first is IEnumerable && !(first is string) && !(first is Array));
-                if (pair.Key.IsInitOnly) { if (fresh) first.GetType().GetMethod("Clear")?.Invoke(first, null); }
+                bool fresh = first != null && first.GetType().IsClass && !(first is string) && !(first is Array) && !(first is Delegate) && !(first is Object)
+                    && first.GetType().GetConstructor(Type.EmptyTypes) != null;
+                if (pair.Key.IsInitOnly) { if (fresh) first.GetType().GetMethod("Clear", Type.EmptyTypes)?.Invoke(first, null); }
                 else pair.Key.SetValue(null, fresh ? Activator.CreateInstance(first.GetType()) : first);
             }
         }

@@ -1,0 +1,178 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class RoundTests
+    {
+        static GameManager Game { get { return Singleton<GameManager>.Instance; } }
+        static ScoreManager Score { get { return Singleton<ScoreManager>.Instance; } }
+
+        /// <summary>A saved game whose tutorial is complete, at the given level and XP.</summary>
+        static Play Saved(int level = 1, int experience = 2, int nextLevel = 4)
+        {
+            return new Play(beforeStart: () => PlayerPrefs.SetString("GameManager.Settings", FormattableString.Invariant(
+                $"{{\"TutorialStage\":10,\"PlayerLevel\":{level},\"Experience\":{experience},\"NextLevel\":{nextLevel},\"LastLevel\":2}}")));
+        }
+
+        /// <summary>A straight swipe up at the power the bar asks for, times over; short of 1 it falls short.</summary>
+        static void Kick(Play play, float over = 1f)
+        {
+            var input = Play.Get<InputController>();
+            play.Run(FormattableString.Invariant($"drag 540 100 540 {100 + over * input.TargetPower / input.MaxPower * 1920 * 0.6f}"));
+            Settle(play);
+        }
+
+        /// <summary>Waits until the shot is over: a new ball stands ready, or the round has ended or waits on the ad offer.</summary>
+        static void Settle(Play play)
+        {
+            play.Run("wait 1");
+            for (int i = 0; i < 40 && Game.State != GameState.Idle && Game.State != GameState.Menus; i++) play.Run("wait 0.25");
+            play.Run("wait 0.5");
+        }
+
+        [Fact]
+        public void AHitScoresAndANewBallStandsElsewhereThenAMissEndsTheRoundOnTheGameOverScreen()
+        {
+            var play = Saved();
+            play.Run("wait 3", "press MainMenuManager.PlayGame", "wait 2");
+            Vector3 spot = Game.Football.Position;
+            int xp = Game.Experience;
+            Kick(play);
+            Assert.Equal(1, Score.Stars);
+            Assert.Equal(1, Score.CrossBarHits);
+            Assert.Equal(xp + 1, Game.Experience);
+            Assert.Contains("/UI Root/InGame/ingameScore: 1", play.Screen());
+            Assert.NotEqual(spot, Game.Football.Position);
+            Assert.Equal(GameState.Idle, Game.State);
+
+            Kick(play, 0.7f);
+            Assert.Equal(GameState.Menus, Game.State);
+            Assert.Contains("/UI Root/GameOver/scoreThisRoundLabel: 1", play.Screen());
+            Assert.Contains("/UI Root/GameOver/bestScoreEverLabel: 1", play.Screen());
+            Assert.Equal(1, UM_GameServiceManager.SubmittedScores.Last().Value);
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+
+        [Fact]
+        public void AfterAMissAnAdContinuesTheRoundFromTheSameSpotAndSkippingEndsIt()
+        {
+            var play = Saved();
+            play.Run("wait 3", "press MainMenuManager.PlayGame", "wait 2");
+            Kick(play);
+            Kick(play, 0.7f);
+            play.Run("press MainMenuManager.DismissGOScreen", "press MainMenuManager.PlayGame", "wait 2");
+            Kick(play);
+            Kick(play);
+            Vector3 spot = Game.Football.Position;
+            Kick(play, 0.7f);
+            Assert.Equal(GameState.Firing, Game.State);
+            play.Run("press AdManager.Watch", "wait 3");
+            Assert.Equal(GameState.Idle, Game.State);
+            Assert.Equal(spot, Game.Football.Position);
+            Assert.Equal(1, Play.Get<AdManager>().AdCount);
+
+            Kick(play, 0.7f);
+            play.Run("press AdManager.Skip", "wait 1");
+            Assert.Equal(GameState.Menus, Game.State);
+            Assert.Contains("/UI Root/GameOver/scoreThisRoundLabel: 2", play.Screen());
+        }
+
+        [Fact]
+        public void ALevelUpPaysItsStarsAndStageCardAndShowsTheUnlockedCardsBeforeGameOver()
+        {
+            var play = Saved(level: 4, experience: 3, nextLevel: 4);
+            play.Run("wait 3", "press MainMenuManager.PlayGame", "wait 2");
+            Kick(play);
+            Assert.Equal(5, Game.PlayerLevel);
+            Assert.Equal(51, Score.Stars);
+            Assert.True(Singleton<InventoryManager>.Instance.IsOwned("stg05"));
+            Assert.Contains("/UI Root/InGame/levelupTweener: LEVEL 5", play.Screen());
+
+            Kick(play, 0.7f);
+            Assert.True(Play.Get<NewCardsWonScreen>() != null);
+            Assert.Null(Play.Get<GameOverScreen>());
+            play.Run("key Escape");
+            Assert.Contains("/UI Root/GameOver/scoreThisRoundLabel: 1", play.Screen());
+        }
+
+        [Fact]
+        public void FullStarPowerSetsTheBallOnFireAndHitsPayDouble()
+        {
+            var play = Saved(experience: 0, nextLevel: 100);
+            play.Run("wait 3", "press MainMenuManager.PlayGame", "wait 2");
+            for (int i = 0; i < 8 && !Score.OnFire; i++) Kick(play);
+            Assert.True(Score.OnFire);
+            int stars = Score.Stars;
+            Kick(play);
+            Assert.Equal(stars + 2, Score.Stars);
+        }
+
+        /// <summary>Puts the ball on a far spot with a strong wind, as a new ball there would stand.</summary>
+        static void FarSpotInWind(float wind)
+        {
+            Game.Football.Position = new Vector3(0, 0.11f, -30);
+            typeof(GameManager).GetProperty("Wind").SetValue(Game, new Vector3(wind, 0, 0));
+            Play.Get<InputController>().Reset();
+        }
+
+        [Fact]
+        public void WindCarriesAStraightShotPastTheBarAndSideSpinBringsItBack()
+        {
+            var play = Saved();
+            play.Run("wait 3", "press MainMenuManager.PlayGame", "wait 2");
+            FarSpotInWind(10);
+            var input = Play.Get<InputController>();
+            float length = input.TargetPower / input.MaxPower * 1920 * 0.6f, spin = -0.4f * 540;
+            play.Run(FormattableString.Invariant($"drag 540 100 {540 + spin} {100 + Mathf.Sqrt(length * length - spin * spin)}"), "wait 3");
+            Assert.Equal(1, Score.CrossBarHits);
+
+            FarSpotInWind(10);
+            Kick(play);
+            Assert.Equal(1, Score.CrossBarHits);
+            Assert.Equal(GameState.Menus, Game.State);
+        }
+
+        [Fact]
+        public void ABallThroughTheChickenOrTheStreakerHitsItAndTheStreakerPaysNine()
+        {
+            var play = Saved(experience: 0, nextLevel: 100);
+            play.Run("wait 3", "press MainMenuManager.PlayGame", "wait 2");
+            foreach (SpawnItem target in new SpawnItem[] { Game.Chicken, Game.Streaker })
+            {
+                int stars = Score.Stars;
+                var input = Play.Get<InputController>();
+                play.Run(FormattableString.Invariant($"drag 540 100 540 {100 + 1.3f * input.TargetPower / input.MaxPower * 1920 * 0.6f}"), "wait 0.3");
+                target.Spawn();
+                target.StopAllCoroutines();
+                target.transform.position = Game.Football.transform.position + Game.Football.GetComponent<Rigidbody>().velocity * 0.2f;
+                play.Run("wait 3");
+                Assert.False(target.Active);
+                Assert.Equal(stars + (target is Streaker ? 9 : 1), Score.Stars);
+                Assert.Equal(GameState.Idle, Game.State);
+            }
+        }
+
+        [Fact]
+        public void AfterEightShotsAShotForTheBarCanFreezeIntoTheCrossbarViewAndTimeComesBack()
+        {
+            UnityEngine.Random.InitState(3);
+            var play = Saved(experience: 0, nextLevel: 100);
+            play.Run("wait 3", "press MainMenuManager.PlayGame", "wait 2");
+            var crossbarView = Play.Get<UIController>().GetComponentInChildren<Animator>();
+            for (int i = 0; i < 20 && crossbarView.currentState == null; i++)
+            {
+                Kick(play);
+                Assert.True(crossbarView.currentState == null || Game.ShotsTaken >= 8);
+            }
+            Assert.Equal("Crossbar_Dismiss", crossbarView.currentState);
+            Assert.Equal(1f, Time.timeScale);
+
+            play.Run("key Escape", "wait 1");
+            Assert.Equal(GameState.Menus, Game.State);
+            Assert.True(Play.Get<MainMenuManager>()._isActive);
+        }
+    }
+}
