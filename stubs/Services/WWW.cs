@@ -8,11 +8,6 @@ namespace UnityEngine
             error = "No network: " + url;
         }
 
-        public bool isDone
-        {
-            get { return true; }
-        }
-
         public string error { get; }
     }
 }

@@ -130,12 +130,6 @@ public abstract class UITweener : MonoBehaviour
         onFinished.Add(del);
     }
 
-    public void SetOnFinished(EventDelegate.Callback del)
-    {
-        onFinished.Clear();
-        AddOnFinished(del);
-    }
-
     protected abstract void OnUpdate(float factor);
 }
 

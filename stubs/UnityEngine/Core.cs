@@ -16,7 +16,6 @@ namespace UnityEngine
         readonly int id = ++nextId;
 
         public virtual string name { get { return _name; } set { _name = value; } }
-        public int GetInstanceID() { return id; }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
@@ -40,7 +39,7 @@ namespace UnityEngine
             Object copy = Engine.Instantiate(original, parent, true);
             Transform t = copy is GameObject g ? g.transform : (copy as Component)?.transform;
             if (t != null) { t.position = position; t.rotation = rotation; }
-            Engine.Activate(t);
+            Engine.Refresh(t);
             return copy;
         }
 
@@ -89,10 +88,8 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             if (value == activeSelfValue) return;
-            bool was = activeInHierarchy;
-            if (!value && was) Engine.Deactivate(_transform);
             activeSelfValue = value;
-            if (value && activeInHierarchy) Engine.Activate(_transform);
+            Engine.Refresh(_transform);
         }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -192,8 +189,7 @@ namespace UnityEngine
             {
                 if (value == enabledValue) return;
                 enabledValue = value;
-                if (this is MonoBehaviour m && m.awakened && gameObject.activeInHierarchy)
-                    Engine.Call(m, value ? "OnEnable" : "OnDisable");
+                if (this is MonoBehaviour m && m.awakened) Engine.Sync(m);
             }
         }
         public bool isActiveAndEnabled { get { return enabledValue && !destroyed && gameObject.activeInHierarchy; } }
@@ -218,10 +214,6 @@ namespace UnityEngine
         public void StopCoroutine(string method) { Engine.StopCoroutines(this, c => c.method == method); }
         public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
-        public void Invoke(string method, float time) { StartCoroutine(Engine.Later(this, method, time, -1)); }
-        public void InvokeRepeating(string method, float time, float repeatRate) { StartCoroutine(Engine.Later(this, method, time, repeatRate)); }
-        public void CancelInvoke() { Engine.StopCoroutines(this, c => c.invoke != null); }
-        public void CancelInvoke(string method) { Engine.StopCoroutines(this, c => c.invoke == method); }
     }
 
     public class YieldInstruction { }
@@ -230,7 +222,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string method, invoke;
+        internal string method;
         internal object waiting;
         internal float waitStart;
         internal int waitFrame;
@@ -302,8 +294,7 @@ namespace UnityEngine
             }
             if (Engine.Loading) return;
             bool now = gameObject.activeInHierarchy;
-            if (was && !now) Engine.Deactivate(this);
-            if (!was && now) Engine.Activate(this);
+            if (was != now) Engine.Refresh(this);
         }
         static float Div(float a, float b) { return b == 0 ? a : a / b; }
 
@@ -311,9 +302,6 @@ namespace UnityEngine
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int i) { return children[i]; }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
-        public int GetSiblingIndex() { return _parent == null ? 0 : _parent.children.IndexOf(this); }
-        public void SetAsLastSibling() { if (_parent != null) { _parent.children.Remove(this); _parent.children.Add(this); } }
-        public void SetAsFirstSibling() { if (_parent != null) { _parent.children.Remove(this); _parent.children.Insert(0, this); } }
         public Transform Find(string path)
         {
             if (path.StartsWith("/"))
@@ -330,7 +318,6 @@ namespace UnityEngine
             return t;
         }
         public Transform FindChild(string path) { return Find(path); }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t._parent) if (t == p) return true; return false; }
 
         public Vector3 lossyScale
         {
@@ -347,7 +334,6 @@ namespace UnityEngine
             set { localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
         }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
@@ -358,8 +344,6 @@ namespace UnityEngine
             Vector3 v = Quaternion.Inverse(rotation) * (p - position), s = lossyScale;
             return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
         }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
         public void Translate(Vector3 v) { Translate(v, Space.Self); }
         public void Translate(Vector3 v, Space space) { position += space == Space.Self ? rotation * v : v; }
@@ -380,7 +364,6 @@ namespace UnityEngine
 
     public sealed class RectTransform : Transform
     {
-        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
         public Vector2 sizeDelta = new Vector2(100, 100);
         public Vector2 anchorMin, anchorMax, pivot = new Vector2(0.5f, 0.5f);
         public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }

@@ -38,7 +38,7 @@ namespace UnityEngine
                 FillReferences(roots.ToList());
             }
             finally { Loading = false; }
-            foreach (GameObject g in Roots()) Activate(g.transform);
+            foreach (GameObject g in Roots()) Refresh(g.transform);
         }
 
         /// <summary>Makes a built object a prefab: an asset outside the scene.</summary>
@@ -117,12 +117,11 @@ namespace UnityEngine
 
         // ---- lifecycle ----
 
-        internal static void Activate(Transform t)
+        internal static void Refresh(Transform t)
         {
             if (Loading || t == null) return;
             foreach (Transform c in Tree(t)) foreach (MonoBehaviour m in c.gameObject.components.OfType<MonoBehaviour>().ToList()) Sync(m);
         }
-        internal static void Deactivate(Transform t) { }
         internal static void Wake(MonoBehaviour m) { Sync(m); }
 
         /// <summary>Brings a behaviour's Awake/OnEnable/OnDisable state in line with its object.</summary>
@@ -184,16 +183,6 @@ namespace UnityEngine
             coroutines.Add(c);
             Step(c);
             return c;
-        }
-
-        internal static IEnumerator Later(MonoBehaviour m, string method, float time, float repeat)
-        {
-            yield return new WaitForSeconds(time);
-            do
-            {
-                Call(m, method);
-                if (repeat >= 0) yield return new WaitForSeconds(repeat);
-            } while (repeat >= 0);
         }
 
         internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> which)
@@ -296,7 +285,7 @@ namespace UnityEngine
                         if (pair.Key is Component from && !(from is Transform)) CopyFields(from, pair.Value, map);
                 }
                 finally { Loading = loading; }
-                if (!deferWake) Activate(copy.transform);
+                if (!deferWake) Refresh(copy.transform);
                 return map[original];
             }
             Object clone = (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);

@@ -11,7 +11,6 @@ namespace UnityEngine
     public class PhysicMaterial : Object
     {
         public float bounciness;
-        public float dynamicFriction = 0.6f, staticFriction = 0.6f;
     }
 
     public struct ContactPoint
@@ -24,7 +23,6 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
         public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
         public Vector3 relativeVelocity { get; internal set; }
         public ContactPoint[] contacts { get; internal set; }
     }
@@ -35,13 +33,11 @@ namespace UnityEngine
         public Vector3 velocity, angularVelocity;
         public float mass = 1f, drag, angularDrag = 0.05f;
         public bool useGravity = true, isKinematic;
-        bool sleeping;
 
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
         public void AddForce(Vector3 f, ForceMode mode)
         {
-            sleeping = false;
             switch (mode)
             {
                 case ForceMode.Force: force += f / mass; break;
@@ -50,11 +46,8 @@ namespace UnityEngine
                 case ForceMode.VelocityChange: velocity += f; break;
             }
         }
-        public void Sleep() { sleeping = true; velocity = angularVelocity = Vector3.zero; }
-        public void WakeUp() { sleeping = false; }
-        public bool IsSleeping() { return sleeping; }
 
-        internal bool Moves { get { return !isKinematic && !sleeping && gameObject.activeInHierarchy; } }
+        internal bool Moves { get { return !isKinematic && gameObject.activeInHierarchy; } }
     }
 
     public class Collider : Component

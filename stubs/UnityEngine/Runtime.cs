@@ -21,7 +21,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time; } }
         public static float fixedTime { get; private set; }
         public static float fixedDeltaTime = 0.02f;
         public static int frameCount { get; private set; }
@@ -44,7 +43,7 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
-        static bool mouse, mouseWas, mouseDown, mouseUp;
+        static bool mouse, mouseWas, mouseDown;
         public static Vector3 mousePosition { get; private set; }
 
         /// <summary>The example's touch: where the finger is and whether it is down.</summary>
@@ -55,7 +54,6 @@ namespace UnityEngine
         internal static void BeginFrame()
         {
             mouseDown = mouse && !mouseWas;
-            mouseUp = !mouse && mouseWas;
             mouseWas = mouse;
             keysDown.Clear();
             keysDown.UnionWith(keys);
@@ -63,10 +61,8 @@ namespace UnityEngine
         internal static void EndFrame() { keys.Clear(); }
 
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-        public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
         public static bool GetMouseButton(int button) { return button == 0 && mouseWas; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
     }
 
     public static class Screen
@@ -131,8 +127,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) { Values[key] = value; }
         public static int GetInt(string key, int fallback = 0) { return Values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : fallback; }
         public static void SetInt(string key, int value) { Values[key] = value.ToString(); }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
@@ -188,7 +182,6 @@ namespace UnityEngine
         public static string ToJson(object o, bool pretty) { return JsonConvert.SerializeObject(o, pretty ? Formatting.Indented : Formatting.None, settings); }
         public static T FromJson<T>(string json) { return JsonConvert.DeserializeObject<T>(json, settings); }
         public static object FromJson(string json, Type type) { return JsonConvert.DeserializeObject(json, type, settings); }
-        public static void FromJsonOverwrite(string json, object o) { JsonConvert.PopulateObject(json, o, settings); }
     }
 
     public class TextAsset : Object
