@@ -11,7 +11,6 @@ namespace Tests
     {
         static GameManager Game { get { return Singleton<GameManager>.Instance; } }
         static AudioManager Audio { get { return Singleton<AudioManager>.Instance; } }
-        static bool Active(string name) { return Commands.Find(name).activeInHierarchy; }
 
         [Fact]
         public void OptionsMuteAndVibrateAreSavedAndHomeLeavesTheRound()
@@ -25,14 +24,14 @@ namespace Tests
             play.Run("press Options OptionsScreen.Enable", "press OptionsScreen.PressHome", "wait 1");
             Assert.Equal(GameState.Menus, Game.State);
             Assert.True(Game.mainMenuManager._isActive);
-            Assert.False(Active("Options") || Active("/UI Root/InGame") || Active("GameOver") || Play.Get<StarShopUI>().isStarShopOpen);
+            Assert.False(Play.Active("Options") || Play.Active("/UI Root/InGame") || Play.Active("GameOver") || Play.Get<StarShopUI>().isStarShopOpen);
 
             play = play.Restart();
             play.Run("wait 3");
             Assert.True(Audio.MusicMuted && Audio.SFXMuted && Audio.VibrateOn);
             Assert.All(Audio.GetComponents<AudioSource>(), s => Assert.True(s.mute));
             play.Run("press Options OptionsScreen.Enable");
-            Assert.True(Active("soundOff") && !Active("soundOn") && Active("vibrateOn"));
+            Assert.True(Play.Active("soundOff") && !Play.Active("soundOn") && Play.Active("vibrateOn"));
         }
 
         [Fact]
@@ -125,7 +124,7 @@ namespace Tests
             play.Run("key Escape", "wait 1");
             Assert.Equal(GameState.Menus, Game.State);
             play.Run("press Options OptionsScreen.Enable", "key Escape", "key S", "press GameManager.SwitchStadium");
-            Assert.False(Active("Options") || Engine.QuitRequested);
+            Assert.False(Play.Active("Options") || Engine.QuitRequested);
             Assert.Contains("Screenshot saved: screenshot_lol.png", play.Log);
             Assert.Equal("Rio(Clone)", Game.Crossbar.transform.root.name);
             play.Run("press GameManager.SwitchStadium");

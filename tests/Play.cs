@@ -29,6 +29,24 @@ namespace Tests
         public string Screen() { return Commands.Screen(); }
         public string Log { get { return string.Join("\n", Debug.Lines); } }
         public static T Get<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+        public static bool Active(string name) { return Commands.Find(name).activeInHierarchy; }
+
+        /// <summary>A straight swipe up at the power the bar asks for, times over (short of 1 it falls short), then the shot's end.</summary>
+        public void Kick(float over = 1f)
+        {
+            var input = Get<InputController>();
+            Run(FormattableString.Invariant($"drag 540 100 540 {100 + over * input.TargetPower / input.MaxPower * 1920 * 0.6f}"));
+            Settle();
+        }
+
+        /// <summary>Waits until the shot is over: a new ball stands ready, or the round has ended or waits on the ad offer.</summary>
+        public void Settle()
+        {
+            var game = Singleton<GameManager>.Instance;
+            Run("wait 1");
+            for (int i = 0; i < 40 && game.State != GameState.Idle && game.State != GameState.Menus; i++) Run("wait 0.25");
+            Run("wait 0.5");
+        }
 
         /// <summary>Quits and starts again on the same folder, as a restart of the app.</summary>
         public Play Restart()

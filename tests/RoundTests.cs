@@ -17,21 +17,6 @@ namespace Tests
                 $"{{\"TutorialStage\":10,\"PlayerLevel\":{level},\"Experience\":{experience},\"NextLevel\":{nextLevel},\"LastLevel\":2}}")));
         }
 
-        /// <summary>A straight swipe up at the power the bar asks for, times over; short of 1 it falls short.</summary>
-        static void Kick(Play play, float over = 1f)
-        {
-            var input = Play.Get<InputController>();
-            play.Run(FormattableString.Invariant($"drag 540 100 540 {100 + over * input.TargetPower / input.MaxPower * 1920 * 0.6f}"));
-            Settle(play);
-        }
-
-        /// <summary>Waits until the shot is over: a new ball stands ready, or the round has ended or waits on the ad offer.</summary>
-        static void Settle(Play play)
-        {
-            play.Run("wait 1");
-            for (int i = 0; i < 40 && Game.State != GameState.Idle && Game.State != GameState.Menus; i++) play.Run("wait 0.25");
-            play.Run("wait 0.5");
-        }
 
         [Fact]
         public void AHitScoresAndANewBallStandsElsewhereThenAMissEndsTheRoundOnTheGameOverScreen()
@@ -40,7 +25,7 @@ namespace Tests
             play.Run("wait 3", "press MainMenuManager.PlayGame", "wait 2");
             Vector3 spot = Game.Football.Position;
             int xp = Game.Experience;
-            Kick(play);
+            play.Kick();
             Assert.Equal(1, Score.Stars);
             Assert.Equal(1, Score.CrossBarHits);
             Assert.Equal(xp + 1, Game.Experience);
@@ -48,7 +33,7 @@ namespace Tests
             Assert.NotEqual(spot, Game.Football.Position);
             Assert.Equal(GameState.Idle, Game.State);
 
-            Kick(play, 0.7f);
+            play.Kick(0.7f);
             Assert.Equal(GameState.Menus, Game.State);
             Assert.Contains("/UI Root/GameOver/scoreThisRoundLabel: 1", play.Screen());
             Assert.Contains("/UI Root/GameOver/bestScoreEverLabel: 1", play.Screen());
@@ -61,20 +46,20 @@ namespace Tests
         {
             var play = Saved();
             play.Run("wait 3", "press MainMenuManager.PlayGame", "wait 2");
-            Kick(play);
-            Kick(play, 0.7f);
+            play.Kick();
+            play.Kick(0.7f);
             play.Run("press MainMenuManager.DismissGOScreen", "press MainMenuManager.PlayGame", "wait 2");
-            Kick(play);
-            Kick(play);
+            play.Kick();
+            play.Kick();
             Vector3 spot = Game.Football.Position;
-            Kick(play, 0.7f);
+            play.Kick(0.7f);
             Assert.Equal(GameState.Firing, Game.State);
             play.Run("press AdManager.Watch", "wait 3");
             Assert.Equal(GameState.Idle, Game.State);
             Assert.Equal(spot, Game.Football.Position);
             Assert.Equal(1, Play.Get<AdManager>().AdCount);
 
-            Kick(play, 0.7f);
+            play.Kick(0.7f);
             play.Run("press AdManager.Skip", "wait 1");
             Assert.Equal(GameState.Menus, Game.State);
             Assert.Contains("/UI Root/GameOver/scoreThisRoundLabel: 2", play.Screen());
@@ -85,13 +70,13 @@ namespace Tests
         {
             var play = Saved(level: 4, experience: 3, nextLevel: 4);
             play.Run("wait 3", "press MainMenuManager.PlayGame", "wait 2");
-            Kick(play);
+            play.Kick();
             Assert.Equal(5, Game.PlayerLevel);
             Assert.Equal(51, Score.Stars);
             Assert.True(Singleton<InventoryManager>.Instance.IsOwned("stg05"));
             Assert.Contains("/UI Root/InGame/levelupTweener: LEVEL 5", play.Screen());
 
-            Kick(play, 0.7f);
+            play.Kick(0.7f);
             Assert.True(Play.Get<NewCardsWonScreen>() != null);
             Assert.Null(Play.Get<GameOverScreen>());
             play.Run("key Escape");
@@ -103,10 +88,10 @@ namespace Tests
         {
             var play = Saved(experience: 0, nextLevel: 100);
             play.Run("wait 3", "press MainMenuManager.PlayGame", "wait 2");
-            for (int i = 0; i < 8 && !Score.OnFire; i++) Kick(play);
+            for (int i = 0; i < 8 && !Score.OnFire; i++) play.Kick();
             Assert.True(Score.OnFire);
             int stars = Score.Stars;
-            Kick(play);
+            play.Kick();
             Assert.Equal(stars + 2, Score.Stars);
         }
 
@@ -130,7 +115,7 @@ namespace Tests
             Assert.Equal(1, Score.CrossBarHits);
 
             FarSpotInWind(10);
-            Kick(play);
+            play.Kick();
             Assert.Equal(1, Score.CrossBarHits);
             Assert.Equal(GameState.Menus, Game.State);
         }
@@ -164,7 +149,7 @@ namespace Tests
             var crossbarView = Play.Get<UIController>().GetComponentInChildren<Animator>();
             for (int i = 0; i < 20 && crossbarView.currentState == null; i++)
             {
-                Kick(play);
+                play.Kick();
                 Assert.True(crossbarView.currentState == null || Game.ShotsTaken >= 8);
             }
             Assert.Equal("Crossbar_Dismiss", crossbarView.currentState);

@@ -19,7 +19,6 @@ namespace Tests
         }
 
         static int Stars { get { return Singleton<ScoreManager>.Instance.Stars; } }
-        static bool Active(string name) { return Commands.Find(name).activeInHierarchy; }
 
         [Fact]
         public void StarShopListsTheStoreAndAnswersUnpaid()
@@ -87,7 +86,7 @@ namespace Tests
             play.Run("wait 2", "drag 540 300 1000 900", "wait 6");
             Assert.Contains("Unity Social: play session [highscorechallenge, 0]", play.Log);
             Assert.True(Singleton<GameManager>.Instance.mainMenuManager._isActive);
-            Assert.False(Active("GameOver"));
+            Assert.False(Play.Active("GameOver"));
             play.Run("press GameManager.ShareFromGameOver");
             Assert.Contains("Share: New High Score! - Boom! I just scored 0 in #CrossbarChallenge!", play.Log);
         }
@@ -97,9 +96,9 @@ namespace Tests
         {
             var play = Saved();
             play.Run("press GameManager.ShowRateMePopup");
-            Assert.True(Active("RateMePopup"));
+            Assert.True(Play.Active("RateMePopup"));
             play.Run("press GameManager.ShowRateOnStorePopup");
-            Assert.False(Active("RateMePopup"));
+            Assert.False(Play.Active("RateMePopup"));
             Assert.Contains("messageLabel: Would you be so kind as to leave us a review?", play.Screen());
             play.Run("press MessageBoxController.PressRightButton");
             Assert.True(Singleton<InventoryManager>.Instance.GetSettings().ReviewedTheApp);
@@ -118,19 +117,19 @@ namespace Tests
             string ran = "";
             box.SpawnNotification(MessageBoxController.Style.OneButtonCentre, "One", () => ran += "tick");
             Assert.Contains("/UI Root/MessageBox/messageLabel: One", play.Screen());
-            Assert.True(Active("centreOkButton") && Active("centreTickSprite"));
-            Assert.False(Active("leftCrossNoLabel") || Active("rightCrossNoLabel") || Active("centreLabel"));
+            Assert.True(Play.Active("centreOkButton") && Play.Active("centreTickSprite"));
+            Assert.False(Play.Active("leftCrossNoLabel") || Play.Active("rightCrossNoLabel") || Play.Active("centreLabel"));
             play.Run("press MessageBoxController.PressCentreButton");
             Assert.Equal("tick", ran);
-            Assert.False(Active("backgroundCollider"));
+            Assert.False(Play.Active("backgroundCollider"));
 
             box.SpawnNotification(MessageBoxController.Style.TwoButtonWithLabels, "Two", () => ran += " yes", () => ran += " no", "No", "Yes");
-            Assert.True(Active("leftCrossWithLabel") && Active("rightCrossWithLabel") && Active("backgroundCollider"));
-            Assert.False(Active("centreOkButton"));
+            Assert.True(Play.Active("leftCrossWithLabel") && Play.Active("rightCrossWithLabel") && Play.Active("backgroundCollider"));
+            Assert.False(Play.Active("centreOkButton"));
             Assert.Contains("/UI Root/MessageBox/rightButtonLabel: Yes", play.Screen());
             play.Run("press MessageBoxController.PressLeftButton");
             Assert.Equal("tick no", ran);
-            Assert.False(Active("backgroundCollider"));
+            Assert.False(Play.Active("backgroundCollider"));
         }
     }
 }

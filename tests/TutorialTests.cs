@@ -7,17 +7,10 @@ namespace Tests
     {
         static GameManager Game { get { return Singleton<GameManager>.Instance; } }
 
-        /// <summary>A straight swipe at the power the bar asks for, times over (above 1 it flies over the bar).</summary>
-        static void Kick(Play play, float over = 1f)
-        {
-            var input = Play.Get<InputController>();
-            play.Run(FormattableString.Invariant($"drag 540 100 540 {100 + over * input.TargetPower / input.MaxPower * 1920 * 0.6f}"), "wait 4");
-        }
-
         static void PlayToTheGift(Play play)
         {
             play.Run("press MainMenuManager.PlayGame", "wait 2");
-            for (int i = 0; i < 6; i++) Kick(play);
+            for (int i = 0; i < 6; i++) play.Kick();
             play.Run("wait 2");
         }
 
@@ -34,7 +27,7 @@ namespace Tests
             Assert.Equal(TutorialEnum.PerfectHit1, Game.TutorialStage);
             Assert.DoesNotContain("/UI Root/Tutorial/Welcome", play.Screen());
             Assert.Contains("/UI Root/Tutorial/NoWind/Message", play.Screen());
-            Kick(play, 1.3f);
+            play.Kick(1.3f);
             Assert.Equal(TutorialEnum.PerfectHit1, Game.TutorialStage);
             Assert.Equal(GameState.Idle, Game.State);
 
@@ -42,14 +35,14 @@ namespace Tests
             foreach (TutorialEnum stage in new[] { TutorialEnum.PerfectHit2, TutorialEnum.PerfectHit3, TutorialEnum.WindHit1 })
             {
                 Assert.Equal(UnityEngine.Vector3.zero, Game.Wind);
-                Kick(play);
+                play.Kick();
                 Assert.Equal(stage, Game.TutorialStage);
             }
             foreach (string tick in ticks)
                 Assert.Equal(1f, Example.Commands.Find("/UI Root/Tutorial/" + tick).GetComponent<TweenFillHelper>().GetTweenValue());
             Assert.NotEqual(UnityEngine.Vector3.zero, Game.Wind);
             Assert.Contains("/UI Root/Tutorial/WithWind/TutorialWind/windLabel: " + (Math.Abs(Game.Wind.x) * 10).ToString("0"), play.Screen());
-            for (int i = 0; i < 3; i++) Kick(play);
+            for (int i = 0; i < 3; i++) play.Kick();
             play.Run("wait 2");
             Assert.Equal(TutorialEnum.MenuSystem1, Game.TutorialStage);
             Assert.Equal(GameState.Menus, Game.State);
@@ -85,7 +78,7 @@ namespace Tests
             UnityEngine.Random.InitState(1);
             var play = new Play();
             play.Run("wait 3", "press MainMenuManager.PlayGame", "wait 2");
-            Kick(play);
+            play.Kick();
             Assert.Equal(TutorialEnum.PerfectHit2, Game.TutorialStage);
             play = play.Restart();
             play.Run("wait 3");
@@ -102,7 +95,7 @@ namespace Tests
 
             play = new Play();
             play.Run("wait 3", "press MainMenuManager.PlayGame", "wait 2");
-            Kick(play);
+            play.Kick();
             play.Run("press Options OptionsScreen.Enable", "press OptionsScreen.PressHome", "wait 2");
             Assert.Equal(TutorialEnum.TutorialComplete, Game.TutorialStage);
             Assert.Equal(GameState.Menus, Game.State);
