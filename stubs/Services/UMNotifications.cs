@@ -13,6 +13,7 @@ public class UM_NotificationController : SA.Common.Pattern.Singleton<UM_Notifica
     {
         _lastId++;
         Scheduled[_lastId] = new Notification(title, message, seconds);
+        UnityEngine.Debug.Log("Notification " + _lastId + " scheduled in " + seconds + " s: " + message);
         return _lastId;
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's AudioSource and AudioListener: a plain stand-in that keeps the playing state and settings, with no sound output.
+// Stand-in for Unity's AudioSource and AudioListener: a plain stand-in that keeps the playing state and settings; no sound, a log line for each clip played.
 namespace UnityEngine
 {
     public class AudioSource : Behaviour
@@ -27,6 +27,7 @@ namespace UnityEngine
             }
             playing = true;
             playEnd = Time.time + clip.length;
+            Debug.Log("Audio: " + clip.name + (loop ? " (loop)" : "") + (mute ? " (muted)" : ""));
         }
 
         public void PlayOneShot(AudioClip clip)
@@ -34,6 +35,7 @@ namespace UnityEngine
             if (clip != null)
             {
                 oneShotEnd = Mathf.Max(oneShotEnd, Time.time + clip.length);
+                Debug.Log("Audio: " + clip.name + (mute ? " (muted)" : ""));
             }
         }
 
