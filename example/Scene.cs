@@ -96,6 +96,7 @@ namespace Example
             menuAlpha.to = 0;
             GameObject menuContent = Node("Panel", menuPanel);
             Set(Add<UILabel>("Title", menuContent).gameObject.AddComponent<LocalisationHelper>(), "locKey", "Notification_Title");
+            Set(menu, "totalCardsLabel", Add<UILabel>("TotalCards", menuContent));
             Set(menu, "mainMenuAlphaTween", menuAlpha);
             Set(menu, "mainMenuMainPanel", menuPanel.GetComponent<UIPanel>());
             var ballSprite = Add<UI2DSprite>("BallSprite", menuPanel);

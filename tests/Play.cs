@@ -67,7 +67,7 @@ namespace Tests
             play.Run("wait 3");
             Assert.DoesNotContain("Exception", play.Log);
             var shop = Play.Get<CardShopUI>();
-            Assert.Contains("/UI Root/MainMenu/totalCardsLabel: " + shop.GetTotalCardsOwned() + "/" + shop.GetTotalCardsAll() + " CARDS COLLECTED", play.Screen());
+            Assert.Contains("/UI Root/MainMenu/MainMenuPanel/Panel/TotalCards: " + shop.GetTotalCardsOwned() + "/" + shop.GetTotalCardsAll() + " CARDS COLLECTED", play.Screen());
             Assert.Contains("Game services: local player signed in", play.Log);
             Assert.True(Singleton<GameManager>.Instance.Football.gameObject.activeSelf);
             string player = Singleton<InventoryManager>.Instance.PlayerCard._guid;
