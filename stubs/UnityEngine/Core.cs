@@ -48,7 +48,7 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type)
         {
             return Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components)
-                .Where(c => type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled)).ToArray();
+                .Where(type.IsInstanceOfType).ToArray();
         }
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
     }
