@@ -99,7 +99,7 @@ namespace UnityEngine
             Component c = (Component)Activator.CreateInstance(type, true);
             c.Attach(this);
             components.Add(c);
-            if (!Engine.Loading && activeInHierarchy && c is MonoBehaviour m) Engine.Wake(m);
+            if (!Engine.Loading && activeInHierarchy && c is MonoBehaviour m) Engine.Sync(m);
             return c;
         }
 

@@ -122,7 +122,6 @@ namespace UnityEngine
             if (Loading || t == null) return;
             foreach (Transform c in Tree(t)) foreach (MonoBehaviour m in c.gameObject.components.OfType<MonoBehaviour>().ToList()) Sync(m);
         }
-        internal static void Wake(MonoBehaviour m) { Sync(m); }
 
         /// <summary>Brings a behaviour's Awake/OnEnable/OnDisable state in line with its object.</summary>
         internal static void Sync(MonoBehaviour m)
@@ -321,7 +320,7 @@ namespace UnityEngine
 
         static IEnumerable<FieldInfo> Fields(Type type, bool all)
         {
-            for (Type t = type; t != null && t.Assembly != typeof(Object).Assembly || t != null && IsStub(t) && !IsEngineBase(t); t = t.BaseType)
+            for (Type t = type; t != null && t != typeof(object) && !IsEngineBase(t); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (!typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsNotSerialized
                         && (all || Serialization.IsSerialized(f)))
@@ -398,7 +397,7 @@ namespace UnityEngine
         static object Filler(Component owner, FieldInfo f, Queue<Component> queue)
         {
             Type type = f.FieldType;
-            if (type == typeof(GameObject)) return NewChild(owner, f.Name, queue).gameObject;
+            if (type == typeof(GameObject)) return NewChild(owner, f.Name).gameObject;
             if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
             {
                 if (!IsStub(type))
@@ -408,7 +407,7 @@ namespace UnityEngine
                     Component found = where.SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType);
                     if (found != null || root.isAsset) return found;
                 }
-                Transform child = NewChild(owner, f.Name, queue);
+                Transform child = NewChild(owner, f.Name);
                 if (type == typeof(Transform)) return child;
                 Component added = child.gameObject.AddComponent(type);
                 queue.Enqueue(added);
@@ -422,7 +421,7 @@ namespace UnityEngine
             return null;
         }
 
-        static Transform NewChild(Component owner, string name, Queue<Component> queue)
+        static Transform NewChild(Component owner, string name)
         {
             var g = new GameObject(name);
             g.transform.SetParent(owner.transform, false);
