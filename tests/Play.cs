@@ -19,6 +19,7 @@ namespace Tests
         {
             Engine.Reset(typeof(GameManager).Assembly);
             Debug.Echo = false;
+            UnityEngine.Random.InitState(0);
             Folder = folder ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
             Application.persistentDataPath = Folder;
             beforeStart?.Invoke();
