@@ -71,10 +71,7 @@ public class TutorialVisualController : MonoBehaviour {
                 case TutorialEnum.WindHit1:
                     // Starts a one second wait once the third no-wind tick is no longer filling;
                     // the wind panel shows only after that wait.
-                    if (waitBeforeWinds == true)
-                    {
-                        firstTicks[2].StartTween();
-                    }
+                    firstTicks[2].StartTween();
                     if (firstTicks[2].isFilling == false && waitBeforeWinds == true)
                     {
                         // Because Update runs this case every frame, a new wait coroutine can
