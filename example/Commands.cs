@@ -77,12 +77,11 @@ namespace Example
 
         void Drag(float x0, float y0, float x1, float y1)
         {
-            const int steps = 6;
-            for (int i = 0; i <= steps; i++)
-            {
-                Input.SetMouse(new Vector3(x0 + (x1 - x0) * i / steps, y0 + (y1 - y0) * i / steps, 0), true);
-                Engine.Frame();
-            }
+            // Down, one move and up: three frames, so the swipe's wall-clock time stays far below the aim time.
+            Input.SetMouse(new Vector3(x0, y0, 0), true);
+            Engine.Frame();
+            Input.SetMouse(new Vector3(x1, y1, 0), true);
+            Engine.Frame();
             Input.SetMouse(new Vector3(x1, y1, 0), false);
             Engine.Frame();
         }
