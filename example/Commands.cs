@@ -35,7 +35,11 @@ namespace Example
                     default: Console.WriteLine("Unknown command: " + words[0]); break;
                 }
             }
-            catch (Exception e) when (!(e is TargetInvocationException))
+            catch (TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException);
+            }
+            catch (Exception e)
             {
                 Console.WriteLine("Cannot run '" + line + "': " + e.Message);
             }
@@ -48,7 +52,10 @@ namespace Example
             int at = words[0].Contains('.') ? 0 : 1;
             string[] call = words[at].Split('.');
             Type type = game.GetType(call[0]) ?? typeof(Engine).Assembly.GetTypes().First(t => t.Name == call[0]);
-            Component target = at == 1 ? Find(words[0]).GetComponent(type)
+            GameObject tapped = at == 1 ? Find(words[0]) : null;
+            Collider collider = tapped?.GetComponent<Collider>();
+            if (collider != null && (!tapped.activeInHierarchy || !collider.enabled)) throw new ArgumentException(words[0] + " can't be tapped: it is hidden or its collider is off");
+            Component target = at == 1 ? tapped.GetComponent(type)
                 : UnityEngine.Object.FindObjectOfType(type) as Component ?? Engine.SceneObjects().Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
             if (target == null) throw new ArgumentException("no " + call[0] + (at == 1 ? " on " + words[0] : " in the scene"));
             string[] args = words.Skip(at + 1).ToArray();

@@ -56,6 +56,7 @@ namespace Tests
 
             play.Run("press Card_14 CardPopulator.OnClick_CardSelected", "wait 1", "press CardShopUI.PickCard", "wait 1");
             play.Run("press Card_74 CardPopulator.OnClick_CardSelected", "wait 1", "press CardShopUI.PickCard", "wait 1");
+            play.Run("press Card_10 CardPopulator.OnClick_CardSelected", "wait 1", "press CardShopUI.PickCard", "wait 1");
             Assert.Equal("chr15", Singleton<InventoryManager>.Instance.PlayerCard._guid);
             Assert.True(Marked(14) && !Marked(0) && Marked(74));
             Assert.Contains("\\\"_playerCard\\\":\\\"chr15\\\"", File.ReadAllText(Path.Combine(play.Folder, "PlayerPrefs.json")));

@@ -18,20 +18,23 @@ namespace Tests
             var play = ServicesTests.Saved();
             play.Run("press Options OptionsScreen.Enable", "press OptionsScreen.PressAudioButton", "press OptionsScreen.PressVibrate", "press OptionsScreen.Dismiss");
             Assert.True(Audio.MusicMuted && Audio.SFXMuted && Audio.VibrateOn);
-            play.Run("press MainMenuManager.PlayGame", "wait 1");
+            play.Run("press AdManager.Skip", "key Escape", "wait 1", "key Escape");
+            Assert.Contains("Exception: System.NullReferenceException", play.Log);
+            Assert.True(Engine.QuitRequested);
+
+            play = new Play(play.Folder);
+            play.Run("wait 3");
+            Assert.True(Audio.MusicMuted && Audio.SFXMuted && Audio.VibrateOn);
+            Assert.All(Audio.GetComponents<AudioSource>(), s => Assert.True(s.mute));
+            play.Run("press Options OptionsScreen.Enable");
+            Assert.True(Play.Active("soundOff") && !Play.Active("soundOn") && Play.Active("vibrateOn"));
+            play.Run("press OptionsScreen.Dismiss", "press MainMenuManager.PlayGame", "wait 1");
             Game.Hit();
             Assert.Contains("Handheld.Vibrate", play.Log);
             play.Run("press Options OptionsScreen.Enable", "press OptionsScreen.PressHome", "wait 1");
             Assert.Equal(GameState.Menus, Game.State);
             Assert.True(Game.mainMenuManager._isActive);
             Assert.False(Play.Active("Options") || Play.Active("/UI Root/InGame") || Play.Active("GameOver") || Play.Get<StarShopUI>().isStarShopOpen);
-
-            play = play.Restart();
-            play.Run("wait 3");
-            Assert.True(Audio.MusicMuted && Audio.SFXMuted && Audio.VibrateOn);
-            Assert.All(Audio.GetComponents<AudioSource>(), s => Assert.True(s.mute));
-            play.Run("press Options OptionsScreen.Enable");
-            Assert.True(Play.Active("soundOff") && !Play.Active("soundOn") && Play.Active("vibrateOn"));
         }
 
         [Fact]

@@ -65,6 +65,7 @@ namespace UnityEngine
             foreach (var d in doomed.ToList())
                 if (d.Value <= Time.time) { doomed.Remove(d); DestroyNow(d.Key); }
             Input.EndFrame();
+            if (quitAsked) Quit();
         }
 
         public static void Run(float seconds)
@@ -79,6 +80,7 @@ namespace UnityEngine
             PlayerPrefs.Save();
             foreach (GameObject g in Roots()) DestroyNow(g);
             QuitRequested = true;
+            quitAsked = false;
         }
 
         public static void Pause(bool paused)
@@ -86,7 +88,9 @@ namespace UnityEngine
             foreach (MonoBehaviour m in Behaviours()) if (m.gameObject.activeInHierarchy) Call(m, "OnApplicationPause", paused);
         }
 
-        internal static void RequestQuit() { QuitRequested = true; }
+        static bool quitAsked;
+        /// <summary>Application.Quit: the run ends at this frame's end, as Quit does.</summary>
+        internal static void RequestQuit() { quitAsked = true; }
 
         static List<KeyValuePair<FieldInfo, object>> statics;
 
@@ -95,7 +99,7 @@ namespace UnityEngine
         {
             foreach (GameObject g in roots) foreach (Transform t in Tree(g.transform)) { t.gameObject.destroyed = true; foreach (Component c in t.gameObject.components) c.destroyed = true; }
             roots.Clear(); coroutines.Clear(); doomed.Clear(); enabledCalled.Clear();
-            QuitRequested = false;
+            QuitRequested = quitAsked = false;
             if (statics == null)
             {
                 var types = assemblies.Append(typeof(Engine).Assembly).Distinct().SelectMany(a => a.GetTypes())
