@@ -267,6 +267,10 @@ namespace Example
             Set(Add<NewCardsWonScreen>("NewCardsWon", ui, false), "genericCardPrefab", shop._cardPrefab);
             var playerStore = Add<PlayerStore>("PlayerStore", ui, false);
             Set(playerStore, "playerCard", Engine.MakeAsset(new GameObject("PlayerCard", typeof(PlayerCardPopulator))));
+            var playerScroll = Add<UIScrollView>("ScrollView", playerStore.gameObject);
+            Set(playerStore, "scrollView", playerScroll);
+            Set(playerStore, "table", playerScroll.gameObject.AddComponent<UITable>());
+            Set(playerStore, "centerOnChild", playerScroll.gameObject.AddComponent<UICenterOnChild>());
             GameObject buyPlayer = Node("BuyButton", playerStore.gameObject);
             Set(playerStore, "buyButton", buyPlayer);
             Set(playerStore, "buyButtonCostLabel", Add<UILabel>("Cost", buyPlayer));

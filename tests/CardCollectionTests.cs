@@ -100,10 +100,8 @@ namespace Tests
         public void PlayerStoreBuysTheCentredPlayer()
         {
             var play = Saved(0);
-            play.Run("wait 3", "press MainMenuManager.OpenPlayerStore", "wait 1");
+            play.Run("wait 3", "press MainMenuManager.OpenPlayerStore", "wait 1", "drag 800 960 280 960", "wait 1");
             var store = Play.Get<PlayerStore>();
-            Commands.Find("centerOnChild").GetComponent<UICenterOnChild>().CenterOn(store.transform.Find("scrollView").GetChild(1));
-            play.Run("wait 1");
             Assert.Contains("/UI Root/PlayerStore/BuyButton/Cost: $1.99", play.Screen());
             play.Run("press PlayerStore.BuyPlayer", "wait 1");
             Assert.DoesNotContain("BuyButton/Cost", play.Screen());

@@ -1,4 +1,4 @@
-// Stand-in for the NGUI UI kit's controls (UIProgressBar, UIButton, UITable, UIScrollView, UICenterOnChild, SpringPanel): the bar, button and centring hold their values (working); layout and scrolling are plain stand-ins.
+// Stand-in for the NGUI UI kit's controls (UIProgressBar, UIButton, UITable, UIScrollView, UICenterOnChild, SpringPanel): the bar, button and centring hold their values, and a horizontal drag over the scroll view a centre-on-child sits in centres its next child (drag left) or previous one (drag right) (working); layout and scrolling are plain stand-ins.
 using UnityEngine;
 
 public class UIProgressBar : MonoBehaviour
@@ -67,9 +67,31 @@ public class UICenterOnChild : MonoBehaviour
 {
     public GameObject centeredObject { get; private set; }
 
+    Vector3 mPress;
+    bool mPressed;
+
     public void CenterOn(Transform target)
     {
         centeredObject = target.gameObject;
+    }
+
+    // On release of a horizontal drag over its scroll view, centres the child after (drag left) or
+    // before (drag right) the centred one.
+    void Update()
+    {
+        if (Input.GetMouseButtonDown(0))
+        {
+            mPress = Input.mousePosition;
+            mPressed = true;
+        }
+        if (!mPressed || Input.GetMouseButton(0)) return;
+        mPressed = false;
+        Vector3 drag = Input.mousePosition - mPress;
+        if (GetComponentInParent<UIScrollView>() == null || transform.childCount == 0 || Mathf.Abs(drag.x) <= Mathf.Abs(drag.y)) return;
+        int i = -1;
+        for (int c = 0; c < transform.childCount; c++)
+            if (transform.GetChild(c).gameObject == centeredObject) i = c;
+        CenterOn(transform.GetChild(Mathf.Clamp(drag.x < 0 ? i + 1 : i - 1, 0, transform.childCount - 1)));
     }
 }
 
