@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
+using UnitySocial;
+using UnitySocial.Entities;
 
 namespace Example
 {
@@ -30,6 +33,8 @@ namespace Example
                     case "press": Press(words.Skip(1).ToArray()); Engine.Frame(); break;
                     case "drag": Drag(Number(words[1]), Number(words[2]), Number(words[3]), Number(words[4])); break;
                     case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1])); Engine.Frame(); break;
+                    case "reward": SocialCore.onRewardClaimed.Invoke(Reward(words)); Engine.Frame(); break;
+                    case "challenge": Challenges.onChallengeStarted.Invoke(Challenge(words)); Engine.Frame(); break;
                     case "screen": Console.WriteLine(Screen()); break;
                     case "quit": Engine.Quit(); break;
                     default: Console.WriteLine("Unknown command: " + words[0]); break;
@@ -43,6 +48,22 @@ namespace Example
             {
                 Console.WriteLine("Cannot run '" + line + "': " + e.Message);
             }
+        }
+
+        /// <summary>A claimed reward as the social overlay hands it on: its keys and stars.</summary>
+        static Dictionary<string, object> Reward(string[] words)
+        {
+            var reward = new Dictionary<string, object>();
+            for (int i = 1; i + 1 < words.Length; i += 2) reward[words[i]] = words[i + 1];
+            return reward;
+        }
+
+        /// <summary>An accepted challenge as the social overlay hands it on, with its type if one is given.</summary>
+        static ChallengeStatus Challenge(string[] words)
+        {
+            var status = new ChallengeStatus();
+            if (words.Length > 1) status.metadata["ChallengeType"] = words[1];
+            return status;
         }
 
         static float Number(string word) { return float.Parse(word, CultureInfo.InvariantCulture); }

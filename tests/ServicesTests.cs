@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Example;
 using UnityEngine;
-using UnitySocial;
-using UnitySocial.Entities;
 using Xunit;
 
 namespace Tests
@@ -72,16 +70,14 @@ namespace Tests
         {
             var play = Saved();
             int stars = Stars;
-            SocialCore.onRewardClaimed.Invoke(new Dictionary<string, object> { { "ChallengeStarReward", "300" }, { "signupreward", 200 } });
+            play.Run("reward ChallengeStarReward 300 signupreward 200");
             Assert.Equal(stars + 500, Stars);
             Assert.Contains("messageLabel: Congratulations! Here's 200 Stars.", play.Screen());
 
-            Challenges.onChallengeStarted.Invoke(new ChallengeStatus());
+            play.Run("challenge");
             Assert.True(Singleton<GameManager>.Instance.mainMenuManager._isActive);
-            var challenge = new ChallengeStatus();
-            challenge.metadata["ChallengeType"] = "highscore";
             UnityEngine.Random.InitState(1);
-            Challenges.onChallengeStarted.Invoke(challenge);
+            play.Run("challenge highscore");
             Assert.True(Singleton<GameManager>.Instance.isThisAChallengeGame);
             play.Run("wait 2", "drag 540 300 1000 900", "wait 6");
             Assert.Contains("Unity Social: play session [highscorechallenge, 0]", play.Log);

@@ -1,4 +1,4 @@
-// Stand-in for Unity Social (UnitySocial, UnitySocial.Entities): a plain stand-in whose events a test raises as the service would.
+// Stand-in for Unity Social (UnitySocial, UnitySocial.Entities): a plain stand-in whose events the example or a test raises as the service would.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
