@@ -80,6 +80,13 @@ namespace Example
                 : UnityEngine.Object.FindObjectOfType(type) as Component ?? Engine.SceneObjects().Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
             if (target == null) throw new ArgumentException("no " + call[0] + (at == 1 ? " on " + words[0] : " in the scene"));
             string[] args = words.Skip(at + 1).ToArray();
+            UIButton button = Engine.SceneObjects().Where(g => g.activeInHierarchy && Visible(g)).SelectMany(g => g.GetComponents<UIButton>())
+                .FirstOrDefault(b => b.onClick.Any(d => d.target == target && d.methodName == call[1]));
+            if (button != null && args.Length == 0)
+            {
+                EventDelegate.Execute(button.onClick);
+                return;
+            }
             MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                 .First(m => m.Name == call[1] && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
             object[] values = method.GetParameters().Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
@@ -114,13 +121,33 @@ namespace Example
             Engine.Frame();
         }
 
-        /// <summary>The plain renderer: the path and text of every active label.</summary>
+        /// <summary>The plain renderer: the path and text of every shown label, and each shown bar's fill with the marks on it, as fractions of the bar.</summary>
         public static string Screen()
         {
-            return string.Join("\n", Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g =>
+            return string.Join("\n", Engine.SceneObjects().Where(g => g.activeInHierarchy && Visible(g)).SelectMany(g =>
                 g.GetComponents<UILabel>().Where(l => l.enabled).Select(l => Path(g) + ": " + l.text)
-                .Concat(g.GetComponents<Text>().Where(t => t.enabled).Select(t => Path(g) + ": " + t.text))));
+                .Concat(g.GetComponents<Text>().Where(t => t.enabled).Select(t => Path(g) + ": " + t.text))
+                .Concat(g.GetComponents<UIProgressBar>().Select(b => Path(g) + ": fill " + Fraction(b.value) + string.Concat(Marks(b))))));
         }
+
+        /// <summary>Whether a widget is drawn: neither it nor a widget, panel or canvas group above it is faded out.</summary>
+        static bool Visible(GameObject g)
+        {
+            for (Transform t = g.transform; t != null; t = t.parent)
+                if (t.GetComponents<UIRect>().Any(r => r.alpha <= 0) || t.GetComponents<CanvasGroup>().Any(c => c.alpha <= 0)) return false;
+            return true;
+        }
+
+        /// <summary>The marks on a bar, such as the power bar's aim line: where each stands up the bar's height.</summary>
+        static IEnumerable<string> Marks(UIProgressBar bar)
+        {
+            UIWidget back = bar.GetComponent<UIWidget>();
+            if (back == null || back.height == 0) return Enumerable.Empty<string>();
+            return bar.GetComponentsInChildren<UIWidget>().Where(w => w.gameObject != bar.gameObject && w.gameObject.activeInHierarchy)
+                .Select(w => ", " + w.name + " at " + Fraction(w.transform.localPosition.y / back.height));
+        }
+
+        static string Fraction(float value) { return value.ToString("0.000", CultureInfo.InvariantCulture); }
 
         public static string Path(GameObject g)
         {

@@ -110,6 +110,7 @@ namespace Example
             var powerBar = Add<UIProgressBar>("PowerBar", input.gameObject);
             powerBar.gameObject.AddComponent<UISprite>().height = 600;
             Set(input, "barFillAmount", powerBar);
+            Set(input, "aimForThis", Add<UISprite>("AimLine", powerBar.gameObject));
             var inGame = Add<InGameUIController>("InGame", ui, false);
             Set(menu, "inGameUI", inGame.gameObject);
             foreach (string effect in new[] { "levelupTweener", "levelupDescTweener", "backingBar" })
@@ -120,6 +121,17 @@ namespace Example
                 Set(inGame, effect, labelEffect);
             }
             Add<UIController>("CrossbarView", ui);
+            // The ad offer after a miss: its buttons run the ad manager's Watch or Skip and fade the offer out.
+            var adOffer = Overlay("AdOffer", inGame.gameObject);
+            Set(managers.GetComponent<AdManager>(), "retryUIAlphaTween", adOffer);
+            Add<UILabel>("Message", adOffer.gameObject).text = "Missed! Watch a video to play on from here?";
+            foreach (string choice in new[] { "Watch", "Skip" })
+            {
+                var button = Add<UIButton>(choice + "Button", adOffer.gameObject);
+                Add<UILabel>("Label", button.gameObject).text = choice == "Watch" ? "Watch" : "No thanks";
+                button.onClick.Add(new EventDelegate(managers.GetComponent<AdManager>(), choice));
+                button.onClick.Add(new EventDelegate(adOffer, "PlayReverse"));
+            }
 
             // The gift shop and its four cards, whose position tweens start at distinct x; the menu's gift box with its
             // countdown, glow, fade-out and upgrade animation; the popups and labels of the shop.
@@ -250,7 +262,20 @@ namespace Example
                 .Select(id => { var item = Add<StarShopSingleItem>(id, starShopContainer); item.uniqueID = id; return item; }).ToArray());
             Add<OptionsScreen>("Options", ui, false);
             Set(game, "makeYouFeelPopup", Node("RateMePopup", ui, false));
-            Add<MessageBoxController>("MessageBox", ui);
+            // The message box fades in and out as a whole; each button holds its label.
+            var messageBox = Add<MessageBoxController>("MessageBox", ui);
+            messageBox.gameObject.AddComponent<UIWidget>().alpha = 0;
+            var boxFade = messageBox.gameObject.AddComponent<TweenAlpha>();
+            boxFade.from = 0;
+            boxFade.enabled = false;
+            Set(messageBox, "mainAlphaTween", boxFade);
+            foreach (var (button, label) in new[] { ("leftCrossWithLabel", "leftbuttonLabel"), ("rightCrossWithLabel", "rightButtonLabel"), ("centreOkButton", "centreLabel") })
+            {
+                var widget = Add<UIWidget>(button, messageBox.gameObject);
+                Set(messageBox, button, widget);
+                Set(messageBox, label, Add<UILabel>(label, widget.gameObject));
+                if (button == "centreOkButton") Set(messageBox, "centreTickSprite", Add<UISprite>("centreTickSprite", widget.gameObject));
+            }
             var tutorial = Add<TutorialVisualController>("Tutorial", ui);
             Set(tutorial, "mainMenuAlphaPanel", menuPanel.GetComponent<UIPanel>());
             Func<string, string, string, GameObject> step = (field, name, text) => { GameObject g = Node(name, tutorial.gameObject, false); Add<UILabel>("Message", g).text = text; Set(tutorial, field, g); return g; };

@@ -32,11 +32,11 @@ namespace Tests
         public static T Get<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
         public static bool Active(string name) { return Commands.Find(name).activeInHierarchy; }
 
-        /// <summary>A straight swipe up at the power the bar asks for, times over (short of 1 it falls short), then the shot's end.</summary>
+        /// <summary>A straight swipe up as far as the power bar's aim line on the screen asks (0.6 of the screen's height for the whole bar), times over (short of 1 it falls short), then the shot's end.</summary>
         public void Kick(float over = 1f)
         {
-            var input = Get<InputController>();
-            Run(FormattableString.Invariant($"drag 540 100 540 {100 + over * input.TargetPower / input.MaxPower * 1920 * 0.6f}"));
+            float aim = float.Parse(System.Text.RegularExpressions.Regex.Match(Screen(), @"PowerBar: fill [\d.]+, AimLine at ([\d.]+)").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
+            Run(FormattableString.Invariant($"drag 540 100 540 {100 + over * aim * 1920 * 0.6f}"));
             Settle();
         }
 
@@ -68,7 +68,10 @@ namespace Tests
             play.Run("wait 3");
             Assert.DoesNotContain("Exception", play.Log);
             var shop = Play.Get<CardShopUI>();
-            Assert.Contains("/UI Root/MainMenu/MainMenuPanel/Panel/TotalCards: " + shop.GetTotalCardsOwned() + "/" + shop.GetTotalCardsAll() + " CARDS COLLECTED", play.Screen());
+            // The label is set under the tutorial's welcome overlay, which hides the menu on a fresh install.
+            Assert.Equal(shop.GetTotalCardsOwned() + "/" + shop.GetTotalCardsAll() + " CARDS COLLECTED", Commands.Find("TotalCards").GetComponent<UILabel>().text);
+            Assert.Contains("/UI Root/Tutorial/Welcome/Message", play.Screen());
+            Assert.DoesNotContain("TotalCards", play.Screen());
             Assert.Contains("Game services: local player signed in", play.Log);
             Assert.True(Singleton<GameManager>.Instance.Football.gameObject.activeSelf);
             string player = Singleton<InventoryManager>.Instance.PlayerCard._guid;

@@ -54,7 +54,9 @@ namespace Tests
             Vector3 spot = Game.Football.Position;
             play.Kick(0.7f);
             Assert.Equal(GameState.Firing, Game.State);
+            Assert.Contains("/UI Root/InGame/AdOffer/Message: Missed!", play.Screen());
             play.Run("press AdManager.Watch", "wait 3");
+            Assert.DoesNotContain("AdOffer", play.Screen());
             Assert.Equal(GameState.Idle, Game.State);
             Assert.Equal(spot, Game.Football.Position);
             Assert.Equal(1, Play.Get<AdManager>().AdCount);
@@ -62,6 +64,7 @@ namespace Tests
             play.Kick(0.7f);
             play.Run("press AdManager.Skip", "wait 1");
             Assert.Equal(GameState.Menus, Game.State);
+            Assert.DoesNotContain("AdOffer", play.Screen());
             Assert.Contains("/UI Root/GameOver/scoreThisRoundLabel: 2", play.Screen());
         }
 

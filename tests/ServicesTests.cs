@@ -112,17 +112,20 @@ namespace Tests
             var box = Play.Get<MessageBoxController>();
             string ran = "";
             box.SpawnNotification(MessageBoxController.Style.OneButtonCentre, "One", () => ran += "tick");
+            play.Run("wait 1");
             Assert.Contains("/UI Root/MessageBox/messageLabel: One", play.Screen());
             Assert.True(Play.Active("centreOkButton") && Play.Active("centreTickSprite"));
             Assert.False(Play.Active("leftCrossNoLabel") || Play.Active("rightCrossNoLabel") || Play.Active("centreLabel"));
-            play.Run("press MessageBoxController.PressCentreButton");
+            play.Run("press MessageBoxController.PressCentreButton", "wait 1");
             Assert.Equal("tick", ran);
             Assert.False(Play.Active("backgroundCollider"));
+            Assert.DoesNotContain("MessageBox", play.Screen());
 
             box.SpawnNotification(MessageBoxController.Style.TwoButtonWithLabels, "Two", () => ran += " yes", () => ran += " no", "No", "Yes");
             Assert.True(Play.Active("leftCrossWithLabel") && Play.Active("rightCrossWithLabel") && Play.Active("backgroundCollider"));
             Assert.False(Play.Active("centreOkButton"));
-            Assert.Contains("/UI Root/MessageBox/rightButtonLabel: Yes", play.Screen());
+            play.Run("wait 1");
+            Assert.Contains("/UI Root/MessageBox/rightCrossWithLabel/rightButtonLabel: Yes", play.Screen());
             play.Run("press MessageBoxController.PressLeftButton");
             Assert.Equal("tick no", ran);
             Assert.False(Play.Active("backgroundCollider"));

@@ -1,4 +1,5 @@
-// Stand-in for the NGUI UI kit's controls (UIProgressBar, UIButton, UITable, UIScrollView, UICenterOnChild, SpringPanel): the bar, button and centring hold their values, and a horizontal drag over the scroll view a centre-on-child sits in centres its next child (drag left) or previous one (drag right) (working); layout and scrolling are plain stand-ins.
+// Stand-in for the NGUI UI kit's controls (UIProgressBar, UIButton, UITable, UIScrollView, UICenterOnChild, SpringPanel): the bar, the button (its colour and its onClick handlers) and centring hold their values, and a horizontal drag over the scroll view a centre-on-child sits in centres its next child (drag left) or previous one (drag right) (working); layout and scrolling are plain stand-ins.
+using System.Collections.Generic;
 using UnityEngine;
 
 public class UIProgressBar : MonoBehaviour
@@ -14,6 +15,9 @@ public class UIProgressBar : MonoBehaviour
 
 public class UIButton : MonoBehaviour
 {
+    // What a tap on the button runs, as wired in the inspector.
+    public List<EventDelegate> onClick = new List<EventDelegate>();
+
     bool mInit;
     Color mDefaultColor;
 

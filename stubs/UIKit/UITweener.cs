@@ -29,6 +29,9 @@ public class EventDelegate
         mMethodName = methodName;
     }
 
+    public MonoBehaviour target { get { return mTarget; } }
+    public string methodName { get { return mMethodName; } }
+
     public void Execute()
     {
         if (mCallback != null)
