@@ -59,8 +59,9 @@ namespace Tests
         {
             var play = new Play(beforeStart: () => PlayerPrefs.SetString("GameManager.Settings", "{\"TutorialStage\":10}"));
             play.Run("wait 1");
-            Assert.Contains("/UI Root/MainMenu/MainMenuPanel/Panel/Title: Crossbar Challenge", play.Screen());
-            Assert.Contains("/UINew/MainMenu/Container/Title: Crossbar Challenge", play.Screen());
+            string title = Game.LocManager.GetString("Notification_Title");
+            Assert.Contains("/UI Root/MainMenu/MainMenuPanel/Panel/Title: " + title, play.Screen());
+            Assert.Contains("/UINew/MainMenu/Container/Title: " + title, play.Screen());
             Assert.Equal("Not Localised", Game.LocManager.GetString("NoSuchKey"));
 
             var music = Audio.GetComponents<AudioSource>()[1];
