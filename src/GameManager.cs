@@ -533,6 +533,8 @@ public class GameManager : Singleton<GameManager> {
 	{
         Physics.gravity = Vector3.down * 9.807f;
         Time.timeScale = 1f;
+        _football.Mass = 1f;
+        _football.Bounciness = 0.5f;
 		MIN_WIND = 0f;
 		MAX_WIND = 10f;
 		AIM_TIME = 700f;
