@@ -23,9 +23,9 @@ public class Football : SpawnItem {
 	private const float MIN_DISTANCE = 11f;
 	private const float MAX_DISTANCE = 30f;
 	/// <summary>
-	/// Newtons of push per unit of GameManager.Wind.
+	/// Newtons of push per unit of GameManager.Wind: from the far spots a wind of 8 or more carries a straight shot past the bar.
 	/// </summary>
-	private const float WIND_FORCE = 0.2f;
+	private const float WIND_FORCE = 0.35f;
 	/// <summary>
 	/// The pitch ends this far past the goal line, in front of it and either side of the goal's centre.
 	/// </summary>

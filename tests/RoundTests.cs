@@ -95,10 +95,10 @@ namespace Tests
             Assert.Equal(stars + 2, Score.Stars);
         }
 
-        /// <summary>Puts the ball on a far spot with a strong wind, as a new ball there would stand.</summary>
+        /// <summary>Puts the ball on the scene's far left spot with a strong wind, as a new ball there would stand.</summary>
         static void FarSpotInWind(float wind)
         {
-            Game.Football.Position = new Vector3(0, 0.11f, -30);
+            Game.Football.Position = Game.Football._positions[6];
             typeof(GameManager).GetProperty("Wind").SetValue(Game, new Vector3(wind, 0, 0));
             Play.Get<InputController>().Reset();
         }
