@@ -70,8 +70,12 @@ public class TutorialVisualController : MonoBehaviour {
                 break;
                 case TutorialEnum.WindHit1:
                     // Starts a one second wait once the third no-wind tick is no longer filling;
-                    // the wind panel shows only after that wait.
-                    firstTicks[2].StartTween();
+                    // the wind panel shows only after that wait. The tick is started only until then,
+                    // as the wait's end hides its panel and a hidden object can't start a coroutine.
+                    if (waitBeforeWinds == true)
+                    {
+                        firstTicks[2].StartTween();
+                    }
                     if (firstTicks[2].isFilling == false && waitBeforeWinds == true)
                     {
                         // Because Update runs this case every frame, a new wait coroutine can

@@ -45,6 +45,7 @@ namespace Tests
             for (int i = 0; i < 3; i++) play.Kick();
             play.Run("wait 2");
             Assert.Equal(TutorialEnum.MenuSystem1, Game.TutorialStage);
+            Assert.DoesNotContain("Coroutine couldn't be started because the the game object 'Tick", play.Log);
             Assert.Equal(GameState.Menus, Game.State);
             Assert.Contains("/UI Root/Tutorial/GiftBox/Message", play.Screen());
             Assert.DoesNotContain("Exception", play.Log);
