@@ -354,9 +354,11 @@ namespace Example
             foreach (string effect in new[] { "PS_Chicken", "PS_Streaker", "PS_Crossbar" })
             {
                 GameObject g = Node(effect);
-                g.AddComponent<ParticleSystem>();
+                g.AddComponent<ParticleSystem>().playOnAwake = true;
                 Resources.Register("SFX/" + effect, g);
             }
+            var praise = Add<UILabel>("ShotDescription", (GameObject)Resources.Load("SFX/PS_Crossbar"));
+            Set(praise.gameObject.AddComponent<ShotDescriptionRandomiser>(), "labelToLocalise", praise);
             foreach (string name in new[] { "Stadium", "Rio", "Farmyard", "Beach", "Jungle", "Igloo", "Castle", "Volcano", "Moon" })
             {
                 GameObject root = Node(name);

@@ -30,6 +30,7 @@ namespace Tests
             Assert.Equal(1, Score.CrossBarHits);
             Assert.Equal(xp + 1, Game.Experience);
             Assert.Contains("/UI Root/InGame/ingameScore: 1", play.Screen());
+            Assert.Matches(@"/PS_Crossbar\(Clone\)/ShotDescription: [A-Z][a-z ]+!", play.Screen());
             Assert.NotEqual(spot, Game.Football.Position);
             Assert.Equal(GameState.Idle, Game.State);
 
