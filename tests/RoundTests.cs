@@ -30,6 +30,7 @@ namespace Tests
             Assert.Equal(1, Score.CrossBarHits);
             Assert.Equal(xp + 1, Game.Experience);
             Assert.Contains("/UI Root/InGame/ingameScore: 1", play.Screen());
+            Assert.Matches(@"/PS_Crossbar\(Clone\)/ShotDescription: [A-Z][a-z ]+!", play.Screen());
             Assert.NotEqual(spot, Game.Football.Position);
             Assert.Equal(GameState.Idle, Game.State);
 
@@ -98,10 +99,10 @@ namespace Tests
             Assert.Equal(stars + 2, Score.Stars);
         }
 
-        /// <summary>Puts the ball on a far spot with a strong wind, as a new ball there would stand.</summary>
+        /// <summary>Puts the ball on the scene's far left spot with a strong wind, as a new ball there would stand.</summary>
         static void FarSpotInWind(float wind)
         {
-            Game.Football.Position = new Vector3(0, 0.11f, -30);
+            Game.Football.Position = Game.Football._positions[6];
             typeof(GameManager).GetProperty("Wind").SetValue(Game, new Vector3(wind, 0, 0));
             Play.Get<InputController>().Reset();
         }
