@@ -121,12 +121,14 @@ namespace Example
             Engine.Frame();
         }
 
-        /// <summary>The plain renderer: the path and text of every shown label, and each shown bar's fill with the marks on it, as fractions of the bar.</summary>
+        /// <summary>The plain renderer: the path and text of every shown label, the name of each shown sprite that has one, and each shown bar's fill with the marks on it, as fractions of the bar.</summary>
         public static string Screen()
         {
             return string.Join("\n", Engine.SceneObjects().Where(g => g.activeInHierarchy && Visible(g)).SelectMany(g =>
                 g.GetComponents<UILabel>().Where(l => l.enabled).Select(l => Path(g) + ": " + l.text)
                 .Concat(g.GetComponents<Text>().Where(t => t.enabled).Select(t => Path(g) + ": " + t.text))
+                .Concat(g.GetComponents<UISprite>().Where(s => s.enabled && !string.IsNullOrEmpty(s.spriteName))
+                    .Select(s => Path(g) + ": sprite " + s.spriteName + (s.flip == UIBasicSprite.Flip.Nothing ? "" : ", flipped " + s.flip)))
                 .Concat(g.GetComponents<UIProgressBar>().Select(b => Path(g) + ": fill " + Fraction(b.value) + string.Concat(Marks(b))))));
         }
 

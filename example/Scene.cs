@@ -304,7 +304,18 @@ namespace Example
             foreach (var wind in new[] { Add<WindVisualController>("Wind", inGame.gameObject), Add<WindVisualController>("TutorialWind", withWind) })
             {
                 Set(game, wind.name == "Wind" ? "windVisualController" : "tutorialWindVisualController", wind);
-                foreach (string arrow in new[] { "windArrow", "windArrow2", "topWindArrow", "topWindArrow2" }) Set(wind, arrow, Add<WindArrow>(arrow, wind.gameObject));
+                foreach (string arrow in new[] { "windArrow", "windArrow2", "topWindArrow", "topWindArrow2" })
+                {
+                    var windArrow = Add<WindArrow>(arrow, wind.gameObject);
+                    Set(wind, arrow, windArrow);
+                    // The arrow art points left; flipped, it points right.
+                    foreach (string sprite in new[] { "leftArrow", "rightArrow" })
+                    {
+                        var arrowSprite = Add<UISprite>(sprite, windArrow.gameObject);
+                        arrowSprite.spriteName = "arrow_left";
+                        Set(windArrow, sprite, arrowSprite);
+                    }
+                }
             }
             Set(tutorial, "windObject", inGame.transform.Find("Wind").gameObject);
 

@@ -114,6 +114,7 @@ namespace Tests
             var play = ServicesTests.Saved();
             play.Run("key Escape", "wait 1", "press MainMenuManager.PlayGame", "wait 2");
             Assert.Contains("/UI Root/InGame/Wind/windLabel: " + (Mathf.Abs(Game.Wind.x) * 10).ToString("0"), play.Screen());
+            Assert.Equal(Game.Wind.x > 0, play.Screen().Contains("/UI Root/InGame/Wind/windArrow/leftArrow: sprite arrow_left, flipped Horizontally"));
             Singleton<InventoryManager>.Instance.PlayerCard = Game.GetComponent<CardLogic>().Cards.First(c => c._gameplay == "formula");
             play.Run("key Escape", "wait 1");
             UnityEngine.Random.InitState(3);
