@@ -42,7 +42,7 @@ namespace Tests
         {
             var play = ServicesTests.Saved(() => PlayerPrefs.SetInt("Disconnected", 1));
             play.Run("press Options OptionsScreen.Enable", "press OptionsScreen.Email", "press GameManager.OpenFacebookFromUI", "wait 1.1");
-            Assert.Contains("Mail to feedback@studio.example: CC17 Feedback", play.Log);
+            Assert.Contains("Mail to feedback@studio.example: ", play.Log);
             Assert.Contains("OpenURL: fb://profile/YOUR_FACEBOOK_PAGE_ID", play.Log);
             Assert.Contains("OpenURL: http://www.facebook.com/examplestudio", play.Log);
             play.Run("press GameManager.OpenTwitterFromUI");

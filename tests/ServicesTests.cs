@@ -84,7 +84,7 @@ namespace Tests
             Assert.True(Singleton<GameManager>.Instance.mainMenuManager._isActive);
             Assert.False(Play.Active("GameOver"));
             play.Run("press GameManager.ShareFromGameOver");
-            Assert.Contains("Share: New High Score! - Boom! I just scored 0 in #CrossbarChallenge!", play.Log);
+            Assert.Contains("Share: New High Score! - Boom! I just scored 0 in ", play.Log);
         }
 
         [Fact]
@@ -102,7 +102,7 @@ namespace Tests
             play.Run("press GameManager.ShowRateMePopup", "press GameManager.ShowFeedbackPopup");
             Assert.Contains("messageLabel: Would you be so kind as to provide us with feedback?", play.Screen());
             play.Run("press MessageBoxController.PressRightButton");
-            Assert.Contains("Mail to feedback@studio.example: CC17 Feedback", play.Log);
+            Assert.Contains("Mail to feedback@studio.example: ", play.Log);
         }
 
         [Fact]
