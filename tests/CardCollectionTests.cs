@@ -47,7 +47,7 @@ namespace Tests
         [Fact]
         public void EquippedCardsApplyTheirModifiersInTheRound()
         {
-            var play = Saved(0, "'chr15','stg09'");
+            var play = Saved(0, "'chr15','stg09','bal03'");
             play.Run("wait 3", "press MainMenuManager.OpenCardShopCharacter", "wait 1", "press Card_14 CardPopulator.OnClick_CardSelected", "wait 1");
             Assert.Equal(Vector3.one * 2, Commands.Find("Card_14").transform.localScale);
             Assert.Equal(Vector3.one, Play.Get<CardShopUI>()._selectUI.transform.localScale);
@@ -61,6 +61,8 @@ namespace Tests
             Assert.True(Marked(14) && !Marked(0) && Marked(74));
             Assert.Contains("\\\"_playerCard\\\":\\\"chr15\\\"", File.ReadAllText(Path.Combine(play.Folder, "PlayerPrefs.json")));
             Assert.Equal(16f, GameManager.MAX_WIND);
+            play.Run("press Card_35 CardPopulator.OnClick_CardSelected", "wait 1", "press CardShopUI.PickCard", "wait 1", "press Card_33 CardPopulator.OnClick_CardSelected", "wait 1", "press CardShopUI.PickCard", "wait 1");
+            Assert.Equal(new[] { 1f, 0.5f }, new[] { Singleton<GameManager>.Instance.Football.Mass, Singleton<GameManager>.Instance.Football.Bounciness });
 
             play.Run("key Escape", "wait 1", "press MainMenuManager.PlayGame", "wait 2");
             var game = Singleton<GameManager>.Instance;
