@@ -80,8 +80,8 @@ namespace Example
                 : UnityEngine.Object.FindObjectOfType(type) as Component ?? Engine.SceneObjects().Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
             if (target == null) throw new ArgumentException("no " + call[0] + (at == 1 ? " on " + words[0] : " in the scene"));
             string[] args = words.Skip(at + 1).ToArray();
-            UIButton button = Engine.SceneObjects().Where(g => g.activeInHierarchy && Visible(g)).SelectMany(g => g.GetComponents<UIButton>())
-                .FirstOrDefault(b => b.onClick.Any(d => d.target == target && d.methodName == call[1]));
+            UIButton button = Engine.SceneObjects().SelectMany(g => g.GetComponents<UIButton>())
+                .FirstOrDefault(b => b.onClick.Any(d => d.target == target && d.methodName == call[1]) && b.gameObject.activeInHierarchy && Visible(b.gameObject));
             if (button != null && args.Length == 0)
             {
                 EventDelegate.Execute(button.onClick);

@@ -123,13 +123,14 @@ namespace Example
             Add<UIController>("CrossbarView", ui);
             // The ad offer after a miss: its buttons run the ad manager's Watch or Skip and fade the offer out.
             var adOffer = Overlay("AdOffer", inGame.gameObject);
-            Set(managers.GetComponent<AdManager>(), "retryUIAlphaTween", adOffer);
+            var ads = managers.GetComponent<AdManager>();
+            Set(ads, "retryUIAlphaTween", adOffer);
             Add<UILabel>("Message", adOffer.gameObject).text = "Missed! Watch a video to play on from here?";
             foreach (string choice in new[] { "Watch", "Skip" })
             {
                 var button = Add<UIButton>(choice + "Button", adOffer.gameObject);
                 Add<UILabel>("Label", button.gameObject).text = choice == "Watch" ? "Watch" : "No thanks";
-                button.onClick.Add(new EventDelegate(managers.GetComponent<AdManager>(), choice));
+                button.onClick.Add(new EventDelegate(ads, choice));
                 button.onClick.Add(new EventDelegate(adOffer, "PlayReverse"));
             }
 
