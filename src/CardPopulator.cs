@@ -32,6 +32,7 @@ public class CardPopulator : MonoBehaviour {
     public UITexture stageSilhouette;
     public Material stageBlackWhiteMat;
     private Material originalGraphicMaterial;
+    private Material ownBackgroundMaterial;
     public UILabel unlocksAtLevelLabel;
     public UILabel unlocksAtTitle;
     public GameObject unlocksBanner;
@@ -118,8 +119,11 @@ public class CardPopulator : MonoBehaviour {
         }
 
         // Each card gets its own copy of the background material, so SetFloat on one card does not
-        // grey or colour every card that shares it.
-        _background.material = (Material)Instantiate(_background.material);
+        // grey or colour every card that shares it. The copy is made once and kept on later calls.
+        if (_background.material != ownBackgroundMaterial)
+        {
+            _background.material = ownBackgroundMaterial = (Material)Instantiate(_background.material);
+        }
 
         // Stage cards keep their own material because the fade-in in Update drives "_EffectAmount"
         // on it.
@@ -131,7 +135,7 @@ public class CardPopulator : MonoBehaviour {
         
         if (cardbacking != null)
         {
-            // Default-class cards count as owned for display, so the backing stays hidden for
+            // Starting-class cards count as owned for display, so the backing stays hidden for
             // them.
             if (Singleton<InventoryManager>.Instance.IsOwned(_thisCard._guid) || _thisCard._class == CardClass.Starting)
             {
@@ -261,8 +265,8 @@ public class CardPopulator : MonoBehaviour {
             if (_graphic.sprite2D != null)
             {
                 _graphic.height = origGraphicHeight;
-                // If the sprite is taller than the widget, extraSpace is negative; e.g. a 200
-                // widget with a 260 sprite gives -60, and the height ends at 200 - 60 = 140.
+                // The height ends at the sprite's own; e.g. a 200 widget with a 260 sprite gives
+                // extraSpace -60, and the height ends at 200 + 60 = 260.
                 int extraSpace = _graphic.height - (int)_graphic.sprite2D.textureRect.height;
                 // set the pivot to center if it is a ball or reward, otherwise bottom
                 if (_thisCard._type == CardType.Ball || _thisCard._type == CardType.Reward)
@@ -276,7 +280,7 @@ public class CardPopulator : MonoBehaviour {
                     _graphic.pivot = UIWidget.Pivot.Bottom;
                 }
 
-                _graphic.height += extraSpace;
+                _graphic.height -= extraSpace;
             }
         }
         else

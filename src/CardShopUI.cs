@@ -150,8 +150,7 @@ public class CardShopUI : MonoBehaviour
         totalChars = 0;
 
         // A 3 x 25 grid is filled from Logic.Cards in order. Reward cards are skipped without
-        // using a slot, so CardIDs must cover at least 75 non-reward cards plus every reward met
-        // on the way.
+        // using a slot, and slots past the end of Logic.Cards get a placeholder card.
         int rows = 3;
         int columns = 25;
 
@@ -164,7 +163,7 @@ public class CardShopUI : MonoBehaviour
             for (int c = 0; c < columns; c++)
             {
                 // test if this is going to be a reward card, we want to ignore reward cards in the inventory view
-                if (Logic.Cards[cardID]._type != CardType.Reward)
+                if (cardID >= Logic.Cards.Count || Logic.Cards[cardID]._type != CardType.Reward)
                 {
                     int x = 300;
                     int y = 250;
@@ -206,7 +205,7 @@ public class CardShopUI : MonoBehaviour
                     newCardGO.GetComponent<CardPopulator>().Repopulate();
 
                     // turn on the colliders for owned cards
-                    if (_Common._INVENTORY != null)
+                    if (_Common._INVENTORY != null && Logic.Cards.Count > cardID)
                     {
                         // A collider is enabled so the card can be tapped when it is owned, is
                         // Default class (0), or is the sale card while available.
@@ -228,7 +227,8 @@ public class CardShopUI : MonoBehaviour
                     // list supplies enough cards.
                     _sceneCards[cardID - numberOfRewards] = newCardGO;
 
-                    switch(Logic.Cards[cardID]._type)
+                    // A placeholder counts in no category.
+                    switch(Logic.Cards.Count > cardID ? Logic.Cards[cardID]._type : CardType.Reward)
                     {
                         case CardType.Ball: 
                             {
@@ -374,6 +374,7 @@ public class CardShopUI : MonoBehaviour
                 scrollView.currentMomentum = new Vector3(0f,0f,0f);
                 centreChild.CenterOn(_sceneCards[i].transform);
                 _selectedCard = _sceneCards[i].GetComponent<CardPopulator>();
+                _selectedCard._isSelected = true;
                 SelectCard();
                 break;
             }
@@ -420,7 +421,7 @@ public class CardShopUI : MonoBehaviour
     public void Relay_OnClick_CardSelected(CardPopulator _c) {
         if (isMidSelection == false)
         {
-            if (_c == _selectedCard)
+            if (_c == _selectedCard && _c._isSelected)
             {
                 DeselectCard();
                 _selectedCard = null;

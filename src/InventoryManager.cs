@@ -574,25 +574,30 @@ public class InventoryManager : Singleton<InventoryManager>
 
     /// <summary>
     /// Steps the gift quality up one level, up to Gold. The tier is raised before charging, and a
-    /// failed charge does not undo it.
+    /// failed charge puts it back.
     /// </summary>
     public void UpgradeGiftBox()
     {
         if (_settings.GiftQuality != GiftQuality.Gold)
         {
             _settings.GiftQuality = _settings.GiftQuality + 1;
+            bool charged = false;
 
             if(_settings.GiftQuality == GiftQuality.Bronze)
             {
-                ScoreManager.Instance.ChargeStars(500);
+                charged = ScoreManager.Instance.ChargeStars(500);
             }
             else if (_settings.GiftQuality == GiftQuality.Silver)
             {
-                ScoreManager.Instance.ChargeStars(2000);
+                charged = ScoreManager.Instance.ChargeStars(2000);
             }
             else if (_settings.GiftQuality == GiftQuality.Gold)
             {
-                ScoreManager.Instance.ChargeStars(10000);
+                charged = ScoreManager.Instance.ChargeStars(10000);
+            }
+            if (!charged)
+            {
+                _settings.GiftQuality = _settings.GiftQuality - 1;
             }
             _settings.Save();
         }

@@ -663,11 +663,11 @@ public class InventorySettings
             id = SaleCard._guid;
         }
 
-        if (Inventory.Contains(id))
+        if (id == null || Inventory.Contains(id))
             return false;
 
-        // The charge uses the sale card's star cost. Nothing is added unless the charge succeeds.
-        if (!Singleton<ScoreManager>.Instance.ChargeStars(SaleCard._cost_star))
+        // The charge uses the bought card's star cost. Nothing is added unless the charge succeeds.
+        if (!Singleton<ScoreManager>.Instance.ChargeStars(CardLogic.CardMap[id]._cost_star))
             return false;
 
         Inventory.Add(id);

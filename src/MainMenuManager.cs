@@ -415,9 +415,10 @@ public class MainMenuManager : MonoBehaviour {
 		uiNewInGameContainerGO.SetActive(false);
 		Singleton<AudioManager>.Instance.Play("buttonPress", AudioType.SFX_Single, 1f, 1f);
 		DismissMainMenu(true);
-		// Newly unlocked cards are shown first, and the game over screen follows from that screen.
-		// The list is cleared so the same cards are not shown after the next game.
-		if (uiController.unlockedCards.Count > 0) {
+		// Newly unlocked cards that the cards-won screen shows (not ComingSoon) come first, and the
+		// game over screen follows from that screen. The list is cleared so the same cards are not
+		// shown after the next game.
+		if (uiController.unlockedCards.Exists(card => card._edit != "ComingSoon")) {
 			cardsWonScreen.AssignAllCards(uiController.unlockedCards, thisScore, bestScore);
 			cardsWonScreen.OpenScreen();
 			uiController.unlockedCards.Clear();

@@ -57,8 +57,8 @@ public class NewCardsWonScreen : MonoBehaviour {
 			whatYouveWonLabel.text = "NEW CARDS UNLOCKED";
 		}
 		else {
-			// Reached when there are zero or one displayable cards. If every card was filtered
-			// out, index 0 throws here.
+			// Reached with one displayable card; OpenGameOverScreen in MainMenuManager only calls
+			// this when there is at least one.
 			if (allUnlockedCards[0].GetComponent<CardPopulator>().GetCardType() == CardType.Stage) {
 				stadiumCardWonLabel.text = "THIS CARD IS READY TO USE. GO FIND IT IN YOUR CARD COLLECTION.";
 				whatYouveWonLabel.text = "NEW STAGE AVAILABLE";

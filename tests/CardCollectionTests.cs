@@ -36,11 +36,17 @@ namespace Tests
             var cards = Commands.Find("Cards").GetComponentsInChildren<CardPopulator>(true);
             Assert.Equal(75, cards.Length);
             Assert.DoesNotContain(cards, c => c._thisCard._type == CardType.Reward);
+            Assert.All(cards.Where(c => c._thisCard._type != CardType.Stage), c => Assert.Equal((int)c._graphic.sprite2D.textureRect.height, c._graphic.height));
             Assert.Equal("Card_33", Commands.Find("centreChild").GetComponent<UICenterOnChild>().centeredObject.name);
 
             play.Run("key Escape", "wait 1");
             Assert.False(Play.Get<CardShopUI>()._container.activeSelf);
             Assert.True(Play.Get<MainMenuManager>()._isActive);
+
+            // A catalogue shorter than the grid fills the rest with placeholder cards.
+            Play.Get<CardLogic>().Cards.RemoveRange(70, 9);
+            play.Run("wait 1", "press MainMenuManager.OpenCardShopBall", "wait 1");
+            Assert.Equal("Name 74", Commands.Find("Card_74").GetComponent<CardPopulator>()._thisCard._name);
             Assert.DoesNotContain("Exception", play.Log);
         }
 
@@ -55,6 +61,9 @@ namespace Tests
             Assert.Equal(Vector3.zero, Play.Get<CardShopUI>()._selectUI.transform.localScale);
 
             play.Run("press Card_14 CardPopulator.OnClick_CardSelected", "wait 1", "press CardShopUI.PickCard", "wait 1");
+            play.Run("press Card_14 CardPopulator.OnClick_CardSelected", "wait 1");
+            Assert.Equal(Vector3.one * 2, Commands.Find("Card_14").transform.localScale);
+            play.Run("press Card_14 CardPopulator.OnClick_CardSelected", "wait 1");
             play.Run("press Card_74 CardPopulator.OnClick_CardSelected", "wait 1", "press CardShopUI.PickCard", "wait 1");
             play.Run("press Card_10 CardPopulator.OnClick_CardSelected", "wait 1", "press CardShopUI.PickCard", "wait 1");
             Assert.Equal("chr15", Singleton<InventoryManager>.Instance.PlayerCard._guid);
@@ -85,7 +94,7 @@ namespace Tests
         [Fact]
         public void SaleCardIsBoughtForStarsOrOpensTheStarShop()
         {
-            foreach (int stars in new[] { 1000, 100 })
+            foreach (int stars in new[] { 100, 1000 })
             {
                 var play = Saved(stars);
                 play.Run("wait 3", "press MainMenuManager.OpenCardShopCharacter", "wait 1", "press Card_4 CardPopulator.OnClick_CardSelected", "wait 1");
@@ -97,6 +106,9 @@ namespace Tests
                 Assert.Equal(stars >= 300 ? 700 : 100, Singleton<ScoreManager>.Instance.Stars);
                 Assert.Equal(stars < 300, Play.Get<StarShopUI>().isStarShopOpen);
             }
+            // A card bought by its id costs its own price (chr04, a common card: 150).
+            Assert.True(Singleton<InventoryManager>.Instance.BuyCard("chr04"));
+            Assert.Equal(550, Singleton<ScoreManager>.Instance.Stars);
         }
 
         [Fact]

@@ -122,6 +122,9 @@ namespace Tests
             Assert.Contains("GiftUpgradeOverlay/Cost: 2000", play.Screen());
             Assert.Contains("StarShop/Container", play.Screen());
             Assert.Equal(GiftQuality.Bronze, Inventory.GiftboxQuality);
+            Inventory.UpgradeGiftBox();
+            Assert.Equal(GiftQuality.Bronze, Inventory.GiftboxQuality);
+            Assert.Equal(100, Stars);
 
             play = Saved("{\"_giftQuality\":3}");
             play.Run("wait 1");

@@ -85,6 +85,16 @@ namespace Tests
             Assert.Null(Play.Get<GameOverScreen>());
             play.Run("key Escape");
             Assert.Contains("/UI Root/GameOver/scoreThisRoundLabel: 1", play.Screen());
+
+            // A level whose cards are all coming soon has nothing to show: the game-over screen comes at once.
+            play = Saved(level: 5, experience: 3, nextLevel: 4);
+            foreach (var card in Play.Get<CardLogic>().Cards.Where(c => c._unlockLevel == 6)) card._edit = "ComingSoon";
+            play.Run("wait 3", "press MainMenuManager.PlayGame", "wait 2");
+            play.Kick();
+            play.Kick(0.7f);
+            Assert.Equal(6, Game.PlayerLevel);
+            Assert.Contains("/UI Root/GameOver/scoreThisRoundLabel: 1", play.Screen());
+            Assert.DoesNotContain("Exception", play.Log);
         }
 
         [Fact]
