@@ -51,7 +51,8 @@ namespace Tests
 
             play.Run("press GiftShopUI.DismissGiftShopOverlayMessaging", "press GiftShopUI.DismissGiftWindow", "wait 1");
             Assert.Contains("Panel/GiftCount/_counter: 05:59", play.Screen());
-            Assert.Contains("Panel/GiftCount/OpenNow/Cost: 100", play.Screen());
+            // Six hours cost 101 stars, and 100 once a fifth of a second has passed on the clock.
+            Assert.Matches("Panel/GiftCount/OpenNow/Cost: 10[01]\n", play.Screen());
             Assert.True(Commands.Find("RateMePopup").activeSelf);
             Assert.DoesNotContain("Exception", play.Log);
         }
