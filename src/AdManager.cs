@@ -59,8 +59,10 @@ public class AdManager : Singleton<AdManager> {
 				// after the first successful response.
 				Advertisement.Initialize("YOUR_UNITY_ADS_GAME_ID", false);
 				unityAdsInitialized = true;
+				www.Dispose();
 				break;
 			}
+			www.Dispose();
 			
 			float t2 = Time.fixedTime - t1;
 			if (t2 < timeCheck)

@@ -14,8 +14,8 @@ public class AdSettings
     /// </summary>
     [SerializeField] private string _adString = null;
     private List<AdView> _adTimes;
-    [SerializeField] public int LastGameAd { get; set; }
-    [SerializeField] public int LastShotAd { get; set; }
+    public int LastGameAd;
+    public int LastShotAd;
 
     private readonly char[] SPLIT1 = {';'};
     private readonly char[] SPLIT2 = {'|'};
@@ -54,7 +54,7 @@ public class AdSettings
         }
     }
 
-    [SerializeField] public int GameCount { get; set; }
+    public int GameCount;
 
 
     public void Save()

@@ -149,6 +149,8 @@ public class GameManager : Singleton<GameManager> {
 
     bool showStarBarTut = false;
     bool mIsAppLeft;
+    // The running star-bar and spawn loops, so SpawnFootballFromUI can stop them.
+    Coroutine starBarLoop, spawnLoop;
 
 	[SerializeField]
 	private GameObject makeYouFeelPopup;
@@ -490,8 +492,8 @@ public class GameManager : Singleton<GameManager> {
 
 		// The property getters create a new enumerator on each access. Each started loop only ends
 		// when State becomes Menus.
-		StartCoroutine(StarBarCR);
-		StartCoroutine(SpawnCR);
+		starBarLoop = StartCoroutine(StarBarCR);
+		spawnLoop = StartCoroutine(SpawnCR);
 
 		SpawnFootball(true, true);
 
@@ -799,15 +801,15 @@ public class GameManager : Singleton<GameManager> {
                     isMouseShowing = true;
                 break;
             }
-            // Checked inside the loop on every modifier. If fountains or magician come later in
-            // the list, they are switched off on earlier iterations before being switched back on.
-            if (turnOnFountainsAtEndOfLoop == false) {
-                _stadium.EnableAllFountains(false);
-            }
+        }
+        // Checked after the loop, so fountains and magician go off when no modifier turned them
+        // on, also when there are no modifiers at all.
+        if (turnOnFountainsAtEndOfLoop == false) {
+            _stadium.EnableAllFountains(false);
+        }
 
-            if (turnOnMagician == false) {
-                _football.SetMagicianEffect(false);
-            }
+        if (turnOnMagician == false) {
+            _football.SetMagicianEffect(false);
         }
 
         // Restores the normal logo only when it is not already showing and worldcup is not active.
@@ -820,16 +822,14 @@ public class GameManager : Singleton<GameManager> {
 	}
 
     /// <summary>
-    /// Stopping with a freshly created enumerator from the property does not match the running
-    /// instance. Each call therefore starts a further star-bar and spawn loop alongside any still
-    /// running.
+    /// Stops the running star-bar and spawn loops and starts one of each again.
     /// </summary>
     public void SpawnFootballFromUI() {
-		StopCoroutine(StarBarCR);
-		StopCoroutine(SpawnCR);
+		if (starBarLoop != null) StopCoroutine(starBarLoop);
+		if (spawnLoop != null) StopCoroutine(spawnLoop);
 
-		StartCoroutine(StarBarCR);
-		StartCoroutine(SpawnCR);
+		starBarLoop = StartCoroutine(StarBarCR);
+		spawnLoop = StartCoroutine(SpawnCR);
 
 		SpawnFootball(false, true);
 		
@@ -1311,7 +1311,7 @@ public class GameManager : Singleton<GameManager> {
 
 
 		// Tutorial stages between the first and MenuSystem1 advance by one per successful hit.
-		// Reaching MenuSystem1 starts EndCR, which then returns to the menus.
+		// Reaching MenuSystem1 restarts EndCR by name, so one EndCR returns to the menus.
 		if (State == GameState.Hit && TutorialStage < TutorialEnum.MenuSystem1 && 0 < TutorialStage) {
 			TutorialStage = TutorialStage + 1;
 			Analytics.CustomEvent("Tutorial", new Dictionary<string, object>
@@ -1322,7 +1322,8 @@ public class GameManager : Singleton<GameManager> {
 			
 			
 			if (TutorialStage == TutorialEnum.MenuSystem1) {
-				StartCoroutine(EndCR());
+				StopCoroutine("EndCR");
+				StartCoroutine("EndCR");
 			}
 		}
 
@@ -1407,8 +1408,8 @@ public class GameManager : Singleton<GameManager> {
 			float newMultiplier = 2.1f;
 			// Centres the random wind around zero and scales it by 2.1. With defaults 0..10, Range
 			// gives 0..10 minus 5, times 2.1, which is -10.5..10.5. With windy (3..16) it is
-			// (3..16 - 6.5) * 2.1, which is -7.35..19.95, so the range is not symmetric.
-			float randomMultiplesWind = (UnityEngine.Random.Range(GameManager.MIN_WIND, GameManager.MAX_WIND) - (GameManager.MAX_WIND-GameManager.MIN_WIND) /2) * newMultiplier;
+			// (3..16 - 9.5) * 2.1, which is -13.65..13.65.
+			float randomMultiplesWind = (UnityEngine.Random.Range(GameManager.MIN_WIND, GameManager.MAX_WIND) - (GameManager.MAX_WIND+GameManager.MIN_WIND) /2) * newMultiplier;
 			
             Wind = new Vector3 (randomMultiplesWind, 0f, 0f);
 		}
@@ -1665,7 +1666,8 @@ public class GameManager : Singleton<GameManager> {
 	/// Quitting at Waiting or CardSelect counts as completing the tutorial. Quitting at any earlier
 	/// incomplete stage resets it to TutorialReady for the next launch.
 	/// </summary>
-	void OnApplicationQuit() {
+	new void OnApplicationQuit() {
+		base.OnApplicationQuit();
 		if (TutorialStage == TutorialEnum.Waiting || TutorialStage == TutorialEnum.CardSelect) {
 			TutorialStage = TutorialEnum.TutorialComplete;
 			_settings.Save();
@@ -1693,6 +1695,7 @@ public class GameManager : Singleton<GameManager> {
 				{ "PressedFromOptions", "Facebook" },
 			});
 
+        mIsAppLeft = false;
         Application.OpenURL("fb://profile/YOUR_FACEBOOK_PAGE_ID");
 
         yield return new WaitForSeconds(1f);
@@ -1711,6 +1714,7 @@ public class GameManager : Singleton<GameManager> {
 				{ "PressedFromOptions", "Twitter" },
 			});
 
+        mIsAppLeft = false;
         Application.OpenURL("twitter:///user?screen_name=examplestudio");
 
         yield return new WaitForSeconds(1f);

@@ -123,7 +123,8 @@ public class InputController : MonoBehaviour
             previousYTouchPos = 0;
         }
 #if !UNITY_EDITOR
-        if (EventSystem.current.IsPointerOverGameObject())
+        // A touch is checked by its finger's id; the check without one only covers the mouse.
+        if (EventSystem.current.IsPointerOverGameObject() || Input.touchCount > 0 && EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
             return;
         
         if(Singleton<GameManager>.Instance.State == GameState.Firing && Input.GetMouseButtonDown(0))

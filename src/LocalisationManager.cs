@@ -42,11 +42,14 @@ public class LocalisationManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Unlike GetString, this does not load lazily and throws if called before Start. The localised
-    /// text must contain a {0} placeholder.
+    /// Loads lazily as GetString does. The localised text must contain a {0} placeholder.
     /// </summary>
     public string GetFormattedString(string key, int val)
     {
+        if(myLoc == null)
+        {
+            Start();
+        }
         foreach (LocalisationItem cur in myLoc)
         {
             if (cur.Key == key)
@@ -59,6 +62,10 @@ public class LocalisationManager : MonoBehaviour
 
     public string GetFormattedString(string key, string val)
     {
+        if(myLoc == null)
+        {
+            Start();
+        }
         foreach (LocalisationItem cur in myLoc)
         {
             if (cur.Key == key)

@@ -89,7 +89,10 @@ public class MainMenuManager : MonoBehaviour {
 		if (giftBoxBackButton.activeSelf) {
 			if (Input.GetKeyDown (KeyCode.Escape)) {
 				ShakingFinished();
-				ShowHeyPlay();
+				// The menu shows again only if the gift closed; it stays open while it animates.
+				if (!giftBoxBackButton.activeSelf) {
+					ShowHeyPlay();
+				}
 			}
 		}
 		else if (mainMenuAlphaTween.value > 0 && Input.GetKeyDown (KeyCode.Escape) && !_Common._STARSHOP.isStarShopOpen && !_Common._OPTIONS.isOptionsOpen) {

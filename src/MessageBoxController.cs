@@ -167,9 +167,10 @@ public class MessageBoxController : MonoBehaviour {
 	/// </summary>
     public void PressCentreButton()
     {
+        // Dismissed first, so a box that the action spawns stays up.
+        DismissWindow();
         if (CentreButtonAction != null)
             CentreButtonAction();
-        DismissWindow();
     }
 
 	/// <summary>
@@ -177,9 +178,10 @@ public class MessageBoxController : MonoBehaviour {
 	/// </summary>
     public void PressLeftButton()
     {
+        // Dismissed first, so a box that the action spawns stays up.
+        DismissWindow();
         if (LeftButtonAction != null)
             LeftButtonAction();
-        DismissWindow();
     }
 
 	/// <summary>
@@ -187,9 +189,10 @@ public class MessageBoxController : MonoBehaviour {
 	/// </summary>
     public void PressRightButton()
     {
+        // Dismissed first, so a box that the action spawns stays up.
+        DismissWindow();
         if (RightButtonAction != null)
             RightButtonAction();
-        DismissWindow();
     }
 
 	/// <summary>

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 /// Every setter also updates the matching all-time maximum, so the max fields never fall below the
 /// current values.
 /// </summary>
+[System.Serializable]
 public class ScoreSettings
 {
     // Persistent storage

@@ -13,13 +13,14 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
     private static T _instance;
     private static object _lock = new object();
     private static bool applicationIsQuitting = false;
+    private static bool quitting = false;
 
     public static T Instance
     {
         get
         {
-            // Once any singleton has been destroyed, this returns null. Callers must check for
-            // null while the game is shutting down.
+            // Once this singleton has been destroyed as the application quits, this returns null.
+            // Callers must check for null while the game is shutting down.
             if (applicationIsQuitting) {
                 Debug.LogWarning(string.Format("[Singleton] Instance '{0}' already destroyed on application quit." +
                     " Won't create again - returning null.", typeof(T).Name));
@@ -59,9 +60,16 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
         }
     }
 	
+    public void OnApplicationQuit ()
+    {
+        quitting = true;
+    }
+
     public void OnDestroy () 
     {
-        // This is set when any instance is destroyed, including when a scene unloads.
-        applicationIsQuitting = true;
+        // Set only when the instance is destroyed as the application quits; one destroyed when a
+        // scene unloads is found or made again.
+        if (quitting)
+            applicationIsQuitting = true;
     }
 }

@@ -52,10 +52,11 @@ public class SpawnManager : Singleton<SpawnManager>
     }
 
     /// <summary>
-    /// Adds the item back to the pool but does not remove it from activeDict or deactivate it.
+    /// Moves the item from activeDict back to the pool, but does not deactivate it.
     /// </summary>
     public void Recycle(SpawnItem item)
     {
+        activeDict[item.Type].Remove(item);
         pooledDict[item.Type].Add(item);
     }
 	#endregion

@@ -42,8 +42,8 @@ public class TutorialVisualController : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-        // TutorialReady is reapplied every frame, and so is every other stage, because
-        // lastTutorialEnum is only ever set to TutorialComplete.
+        // A stage is applied once when it changes; TutorialReady is reapplied every frame, and
+        // WindHit1 until its wait has shown the wind panel.
         if(lastTutorialEnum != gM.TutorialStage || gM.TutorialStage == TutorialEnum.TutorialReady)
         {
             switch (gM.TutorialStage)
@@ -78,8 +78,8 @@ public class TutorialVisualController : MonoBehaviour {
                     }
                     if (firstTicks[2].isFilling == false && waitBeforeWinds == true)
                     {
-                        // Because Update runs this case every frame, a new wait coroutine can
-                        // start each frame until the first one finishes.
+                        // Because Update runs this case every frame until the wind panel shows, a
+                        // new wait coroutine can start each frame until the first one finishes.
                         StartCoroutine(WaitBeforeWindSection());
                     }
                     if (waitBeforeWinds == false)
@@ -132,6 +132,10 @@ public class TutorialVisualController : MonoBehaviour {
                     //do Nothing
                     break;
 
+            }
+            if (gM.TutorialStage != TutorialEnum.WindHit1 || waitBeforeWinds == false)
+            {
+                lastTutorialEnum = gM.TutorialStage;
             }
         }
 

@@ -32,12 +32,12 @@ namespace Tests
         public static T Get<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
         public static bool Active(string name) { return Commands.Find(name).activeInHierarchy; }
 
-        /// <summary>A straight swipe up as far as the power bar's aim line on the screen asks (0.6 of the screen's height for the whole bar), times over (short of 1 it falls short), then the shot's end.</summary>
-        public void Kick(float over = 1f)
+        /// <summary>A straight swipe up as far as the power bar's aim line on the screen asks (0.6 of the screen's height for the whole bar), times over (short of 1 it falls short), then (unless not to settle) the shot's end.</summary>
+        public void Kick(float over = 1f, bool settle = true)
         {
             float aim = float.Parse(System.Text.RegularExpressions.Regex.Match(Screen(), @"PowerBar: fill [\d.]+, AimLine at ([\d.]+)").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
             Run(FormattableString.Invariant($"drag 540 100 540 {100 + over * aim * 1920 * 0.6f}"));
-            Settle();
+            if (settle) Settle();
         }
 
         /// <summary>Waits until the shot is over: a new ball stands ready, or the round has ended or waits on the ad offer.</summary>

@@ -9,6 +9,7 @@ namespace Tests
     {
         static GameManager Game { get { return Singleton<GameManager>.Instance; } }
         static ScoreManager Score { get { return Singleton<ScoreManager>.Instance; } }
+        static float StarPower(Play play) { return float.Parse(System.Text.RegularExpressions.Regex.Match(play.Screen(), @"_bottomStarFill: fill ([\d.]+)").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture); }
 
         /// <summary>A saved game whose tutorial is complete, at the given level and XP.</summary>
         static Play Saved(int level = 1, int experience = 2, int nextLevel = 4)
@@ -34,6 +35,11 @@ namespace Tests
             Assert.NotEqual(spot, Game.Football.Position);
             Assert.Equal(GameState.Idle, Game.State);
 
+            // A ball from the UI restarts the star bar's drain (one point a 0.15 s tick), and adds no second one.
+            float power = StarPower(play);
+            play.Run("press GameManager.SpawnFootballFromUI", "wait 1.5");
+            Assert.InRange(power - StarPower(play), 0.08f, 0.11f);
+
             play.Kick(0.7f);
             Assert.Equal(GameState.Menus, Game.State);
             Assert.Contains("/UI Root/GameOver/scoreThisRoundLabel: 1", play.Screen());
@@ -49,7 +55,9 @@ namespace Tests
             play.Run("wait 3", "press MainMenuManager.PlayGame", "wait 2");
             play.Kick();
             play.Kick(0.7f);
-            play.Run("press MainMenuManager.DismissGOScreen", "press MainMenuManager.PlayGame", "wait 2");
+            // The ad counters are kept over a restart, so the next game is the second one and an ad may be offered.
+            play = play.Restart();
+            play.Run("wait 3", "press MainMenuManager.PlayGame", "wait 2");
             play.Kick();
             play.Kick();
             Vector3 spot = Game.Football.Position;

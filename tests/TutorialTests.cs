@@ -31,8 +31,17 @@ namespace Tests
             Assert.Equal(TutorialEnum.PerfectHit1, Game.TutorialStage);
             Assert.Equal(GameState.Idle, Game.State);
 
+            // The hit that reaches PerfectHit2 starts its tick once, filling half the tick a second.
+            Assert.Equal(UnityEngine.Vector3.zero, Game.Wind);
+            play.Kick(settle: false);
+            for (int i = 0; i < 60 && Game.TutorialStage == TutorialEnum.PerfectHit1; i++) play.Run("wait 0.05");
+            play.Run("wait 0.5");
+            Assert.Equal(TutorialEnum.PerfectHit2, Game.TutorialStage);
+            Assert.InRange(Example.Commands.Find("/UI Root/Tutorial/NoWind/Tick0").GetComponent<TweenFillHelper>().GetTweenValue(), 0.2f, 0.3f);
+            play.Settle();
+
             var ticks = new[] { "NoWind/Tick0", "NoWind/Tick1", "NoWind/Tick2" };
-            foreach (TutorialEnum stage in new[] { TutorialEnum.PerfectHit2, TutorialEnum.PerfectHit3, TutorialEnum.WindHit1 })
+            foreach (TutorialEnum stage in new[] { TutorialEnum.PerfectHit3, TutorialEnum.WindHit1 })
             {
                 Assert.Equal(UnityEngine.Vector3.zero, Game.Wind);
                 play.Kick();

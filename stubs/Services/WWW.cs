@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.WWW: a plain stand-in with no network; every request is done at once with an error and nothing leaves the machine.
 namespace UnityEngine
 {
-    public class WWW
+    public class WWW : System.IDisposable
     {
         public WWW(string url)
         {
@@ -9,5 +9,7 @@ namespace UnityEngine
         }
 
         public string error { get; }
+
+        public void Dispose() { }
     }
 }

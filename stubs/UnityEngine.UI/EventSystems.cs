@@ -24,6 +24,11 @@ namespace UnityEngine.EventSystems
         {
             return false;
         }
+
+        public bool IsPointerOverGameObject(int pointerId)
+        {
+            return false;
+        }
     }
 }
 

@@ -63,6 +63,14 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
         public static bool GetMouseButton(int button) { return button == 0 && mouseWas; }
+        /// <summary>The example's one finger, while it is down.</summary>
+        public static int touchCount { get { return mouseWas ? 1 : 0; } }
+        public static Touch GetTouch(int index) { return new Touch { fingerId = index }; }
+    }
+
+    public struct Touch
+    {
+        public int fingerId;
     }
 
     public static class Screen
