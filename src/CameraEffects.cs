@@ -282,6 +282,7 @@ public class CameraEffects : MonoBehaviour
 	{
 		_snow.gameObject.SetActive(true);
 		_correction.saturation = 0.6f;
+		_correction.UpdateParameters();
 	}
 	
 	private void TestSnow()

@@ -2,5 +2,5 @@ using UnityEngine;
 
 public class FXColor : MonoBehaviour {
 
-    public static Color yellow = new Color(255, 218, 0);
+    public static Color yellow = new Color(1f, 218f / 255f, 0f);
 }

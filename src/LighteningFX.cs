@@ -31,14 +31,15 @@ public class LighteningFX : MonoBehaviour
 		
 		_playing = true;
 		
-		StartCoroutine(Play());
+		// Started by name so that StopAndShutdown can stop it.
+		StartCoroutine("Play");
 	}
 	
 	public void StopAndShutdown()
 	{
 		_playing = false;
 		
-		StopCoroutine(Play());
+		StopCoroutine("Play");
 		
 		if(_instSphere){
 			Destroy(_instSphere);

@@ -29,7 +29,7 @@ public class RainbowScroller : MonoBehaviour
 		_rainbow.transform.localPosition = Vector3.zero;
 		
 		if(_clone){
-			Destroy(_clone);
+			Destroy(_clone.gameObject);
 		}
 		
 		// The clone starts 2000 units above the original, and both start at half alpha.
@@ -52,12 +52,12 @@ public class RainbowScroller : MonoBehaviour
 		_playing = false;
 		
 		if(_clone){
-			Destroy(_clone);
+			Destroy(_clone.gameObject);
 		}
 		
 		_rainbow.gameObject.SetActive(false);
 		
-		StopCoroutine(Strobe());
+		StopCoroutine("Strobe");
 		iTween.Stop(gameObject);
 	}
 	
@@ -97,7 +97,7 @@ public class RainbowScroller : MonoBehaviour
 	
 	public void UseStrobeEffect()
 	{
-		StartCoroutine(Strobe());
+		StartCoroutine("Strobe");
 	}
 	
 	private IEnumerator Strobe()

@@ -37,7 +37,7 @@ public class SheenFX : MonoBehaviour
 		if(_debug){Debug.Log("[Effect] Playing Sheen " + transform.parent.name,transform);}
 		
 		iTween.Stop(gameObject, true);		
-		StopCoroutine(LoopSheen());
+		StopCoroutine("LoopSheen");
 		
 		_sheen.transform.localPosition = _start;
 		
@@ -59,7 +59,7 @@ public class SheenFX : MonoBehaviour
 		}
 		else
 		{
-			StartCoroutine(LoopSheen());
+			StartCoroutine("LoopSheen");
 		}
 	}
 	
@@ -68,7 +68,7 @@ public class SheenFX : MonoBehaviour
 		if(_debug){Debug.Log("[Effect] Stopping Sheen " + transform.parent.name,transform);}
 		
 		isPlaying = false;
-		StopCoroutine(LoopSheen());
+		StopCoroutine("LoopSheen");
 		
 		iTween.Stop(gameObject, true);
 		

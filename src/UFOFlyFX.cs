@@ -22,7 +22,7 @@ public class UFOFlyFX : MonoBehaviour
 		_isPlaying = true;
 		
 		_horizontal.gameObject.SetActive(true);
-		StartCoroutine(FlyPast());
+		StartCoroutine("FlyPast");
 	}
 	
 	public void StopAndShutdown()
@@ -30,7 +30,7 @@ public class UFOFlyFX : MonoBehaviour
 		_isPlaying = false;
 		
 		_horizontal.gameObject.SetActive(false);
-		StopCoroutine(FlyPast());
+		StopCoroutine("FlyPast");
 	}
 	
 	private IEnumerator FlyPast()
