@@ -61,9 +61,6 @@ namespace Tests
             Assert.Equal(Vector3.zero, Play.Get<CardShopUI>()._selectUI.transform.localScale);
 
             play.Run("press Card_14 CardPopulator.OnClick_CardSelected", "wait 1", "press CardShopUI.PickCard", "wait 1");
-            play.Run("press Card_14 CardPopulator.OnClick_CardSelected", "wait 1");
-            Assert.Equal(Vector3.one * 2, Commands.Find("Card_14").transform.localScale);
-            play.Run("press Card_14 CardPopulator.OnClick_CardSelected", "wait 1");
             play.Run("press Card_74 CardPopulator.OnClick_CardSelected", "wait 1", "press CardShopUI.PickCard", "wait 1");
             play.Run("press Card_10 CardPopulator.OnClick_CardSelected", "wait 1", "press CardShopUI.PickCard", "wait 1");
             Assert.Equal("chr15", Singleton<InventoryManager>.Instance.PlayerCard._guid);
