@@ -51,7 +51,7 @@ public class AdManager : Singleton<AdManager> {
 		while (!unityAdsInitialized)
 		{
 			WWW www = new WWW("http://google.com");
-			float t1 = Time.fixedTime;
+			float startTime = Time.fixedTime;
 			yield return www;
 			if (www.error == null)
 			{
@@ -64,9 +64,9 @@ public class AdManager : Singleton<AdManager> {
 			}
 			www.Dispose();
 			
-			float t2 = Time.fixedTime - t1;
-			if (t2 < timeCheck)
-				yield return new WaitForSeconds(timeCheck - t2);
+			float elapsed = Time.fixedTime - startTime;
+			if (elapsed < timeCheck)
+				yield return new WaitForSeconds(timeCheck - elapsed);
 		}
 	}
 

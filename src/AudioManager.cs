@@ -129,11 +129,11 @@ public class AudioManager : Singleton<AudioManager> {
 			{
 				if (kvp.Key == clipName)
 				{
-					AudioSource temp	= AC_LoopingDict[kvp.Key];
+					AudioSource loopingSource	= AC_LoopingDict[kvp.Key];
 					// The loop ends right after Remove, so the dictionary is not enumerated after
 					// it changes.
 					AC_LoopingDict.Remove(kvp.Key);
-					Destroy(temp);
+					Destroy(loopingSource);
 					break;
 				}
 			}

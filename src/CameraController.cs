@@ -44,19 +44,19 @@ public class CameraController : MonoBehaviour
 		_type = transitionType;
 		// Unit direction from crossbar to ball, so the camera sits behind the ball on the side
 		// away from the goal.
-		Vector3 vector = Vector3.Normalize(Singleton<GameManager>.Instance.Football.transform.position - Singleton<GameManager>.Instance.Crossbar.transform.position);
-		_targetPosition = Singleton<GameManager>.Instance.Football.transform.position + Vector3.up * GameManager.PLAYER_HEIGHT + vector * GameManager.PLAYER_DISTANCE;
+		Vector3 direction = Vector3.Normalize(Singleton<GameManager>.Instance.Football.transform.position - Singleton<GameManager>.Instance.Crossbar.transform.position);
+		_targetPosition = Singleton<GameManager>.Instance.Football.transform.position + Vector3.up * GameManager.PLAYER_HEIGHT + direction * GameManager.PLAYER_DISTANCE;
 		// Keeps the camera target from dropping below ground height zero.
 		_targetPosition.y = Math.Max(0f, _targetPosition.y);
 	}
 
 	public void ZoomScreen(float fov = 90f)
 	{
-		Vector3 vector = new Vector3(Singleton<GameManager>.Instance.ScoreScreen.transform.position.x, Singleton<GameManager>.Instance.ScoreScreen.transform.position.y - 2f, Singleton<GameManager>.Instance.ScoreScreen.transform.position.z);
-		_cameraFocus = vector;
+		Vector3 focus = new Vector3(Singleton<GameManager>.Instance.ScoreScreen.transform.position.x, Singleton<GameManager>.Instance.ScoreScreen.transform.position.y - 2f, Singleton<GameManager>.Instance.ScoreScreen.transform.position.z);
+		_cameraFocus = focus;
 		_fov = fov;
 		_type = TransitionType.Animated;
-		_targetPosition = new Vector3(0f, vector.y, 39.62f);
+		_targetPosition = new Vector3(0f, focus.y, 39.62f);
 	}
 
 	public void Reset(float fov = 90f)
@@ -82,11 +82,11 @@ public class CameraController : MonoBehaviour
 		case TransitionType.Chase:
 			if (!Singleton<GameManager>.Instance.Football.Finished && Singleton<GameManager>.Instance.State == GameState.Firing)
 			{
-				Vector3 vector = Singleton<GameManager>.Instance.Football.transform.position - Singleton<GameManager>.Instance.Crossbar.transform.position;
-				Vector3 vector2 = Singleton<GameManager>.Instance.Football.transform.position + vector.normalized * GameManager.PLAYER_DISTANCE;
+				Vector3 fromCrossbar = Singleton<GameManager>.Instance.Football.transform.position - Singleton<GameManager>.Instance.Crossbar.transform.position;
+				Vector3 chasePosition = Singleton<GameManager>.Instance.Football.transform.position + fromCrossbar.normalized * GameManager.PLAYER_DISTANCE;
 				// x stays within ±25. y is at least the start height and PLAYER_HEIGHT, capped at
 				// 25 otherwise. z stays within -36..20 and not behind the start.
-				_targetPosition = new Vector3(Mathf.Max(Mathf.Min(25f, vector2.x), -25f), Mathf.Max(_startPosition.y, Mathf.Max(Mathf.Min(25f, vector2.y), GameManager.PLAYER_HEIGHT)), Mathf.Max(_startPosition.z, Mathf.Max(Mathf.Min(20f, vector2.z), -36f)));
+				_targetPosition = new Vector3(Mathf.Max(Mathf.Min(25f, chasePosition.x), -25f), Mathf.Max(_startPosition.y, Mathf.Max(Mathf.Min(25f, chasePosition.y), GameManager.PLAYER_HEIGHT)), Mathf.Max(_startPosition.z, Mathf.Max(Mathf.Min(20f, chasePosition.z), -36f)));
 				// Each frame closes a fraction of the gap: at 60 fps with speed 5, about 8%. A
 				// long frame with deltaTime × speed of 1 or more snaps straight to the target.
 				_camera.transform.position = Vector3.Lerp(_camera.transform.position, _targetPosition, Time.deltaTime * _speed);

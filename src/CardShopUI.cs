@@ -155,7 +155,7 @@ public class CardShopUI : MonoBehaviour
         int columns = 25;
 
         _sceneCards = new GameObject[rows * columns];
-        bool cardDataRetreaved = false;
+        bool cardDataMissing = false;
         int cardID = 0;
         int numberOfRewards = 0;
         for (int r = 0; r < rows; r++)
@@ -192,7 +192,7 @@ public class CardShopUI : MonoBehaviour
 
                         BoxCollider _bc = newCardGO.GetComponent<BoxCollider>();
                         _bc.enabled = false;
-                        cardDataRetreaved = true;
+                        cardDataMissing = true;
                     }
 
                     
@@ -323,7 +323,7 @@ public class CardShopUI : MonoBehaviour
         totalCardsNotOwned = (totalChars + totalBalls + totalStages);
 
         // retrigger inventory panel because one of the cards weren't in the guid catalog
-        if(cardDataRetreaved)
+        if(cardDataMissing)
         {
             _Common._INVENTORY.HasChanged = true;
         }

@@ -888,8 +888,8 @@ public class GameManager : Singleton<GameManager> {
         }
     }
 
-    public void SpawnNoAppStoreMessage(Action actione) {
-        messageBoxController.SpawnNotification(MessageBoxController.Style.OneButtonCentre, LocManager.GetString("Message_ShopOffline"),actione, null, string.Empty, string.Empty);
+    public void SpawnNoAppStoreMessage(Action action) {
+        messageBoxController.SpawnNotification(MessageBoxController.Style.OneButtonCentre, LocManager.GetString("Message_ShopOffline"),action, null, string.Empty, string.Empty);
     }
 
     /// <summary>
@@ -934,11 +934,11 @@ public class GameManager : Singleton<GameManager> {
     }
 
 
-    public void SpawnIAPWentWrong(Action actione = null) {
-            messageBoxController.SpawnNotification(MessageBoxController.Style.OneButtonCentre, LocManager.GetString("Message_ShopOffline"), actione, null, string.Empty, string.Empty);
+    public void SpawnIAPWentWrong(Action action = null) {
+            messageBoxController.SpawnNotification(MessageBoxController.Style.OneButtonCentre, LocManager.GetString("Message_ShopOffline"), action, null, string.Empty, string.Empty);
     }
 
-    public void SpawnComingSoonMessage(Action actione = null) {
+    public void SpawnComingSoonMessage(Action action = null) {
         SocialOverlay.OpenOverlay();
     }
 
@@ -1017,9 +1017,9 @@ public class GameManager : Singleton<GameManager> {
 		messageBoxController.SpawnNotification(MessageBoxController.Style.OneButtonCentre, LocManager.GetFormattedString("Message_DailyStars", starAmount.ToString("N0")),null, null, string.Empty, string.Empty);
 	}
 
-    public void SpawnNoAdvertMessage(Action actione)
+    public void SpawnNoAdvertMessage(Action action)
     {
-        messageBoxController.SpawnNotification(MessageBoxController.Style.OneButtonCentre, LocManager.GetString("Message_NoAds"), actione, null, string.Empty, string.Empty);
+        messageBoxController.SpawnNotification(MessageBoxController.Style.OneButtonCentre, LocManager.GetString("Message_NoAds"), action, null, string.Empty, string.Empty);
     }
 
 	/// <summary>

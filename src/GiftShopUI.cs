@@ -193,12 +193,12 @@ public class GiftShopUI : MonoBehaviour
             }
         }
 
-        List<CardLogic.CardStats> temp = Singleton<InventoryManager>.Instance.OpenPack();
+        List<CardLogic.CardStats> pack = Singleton<InventoryManager>.Instance.OpenPack();
         // The loop follows the pack size but writes into allShopCards, so OpenPack must return no
         // more cards than there are shop slots, four here.
-        for (int i = 0; i < temp.Count; i++)
+        for (int i = 0; i < pack.Count; i++)
         {
-            allShopCards[i].cardPopulator._thisCard = temp[i];
+            allShopCards[i].cardPopulator._thisCard = pack[i];
             allShopCards[i].cardPopulator.ResetAllCardLayerDepths();
             // Cards stay unclickable until the shuffle animation ends.
             allShopCards[i].boxCollider.enabled = false;
@@ -360,7 +360,7 @@ public class GiftShopUI : MonoBehaviour
                 // would never be picked and this loop would not end.
                 if (backToPosition[randUsed].x != 0)
                 {
-                    shopCard.SetTweenTo(backToPosition[randUsed]);
+                    shopCard.SetTweenFrom(backToPosition[randUsed]);
                     backToPosition[randUsed] = new Vector3(0, 0, 0);
                     hasAssigned = true;
                 }

@@ -367,18 +367,18 @@ public class InventoryManager : Singleton<InventoryManager>
     /// </summary>
     public int GetBonusCount()
     {
-        int val = 0;
+        int longestBonus = 0;
         if (_settings.Bonuses != null)
         {
-            for (int count = 0; count < _settings.Bonuses.Count; count++)
+            for (int i = 0; i < _settings.Bonuses.Count; i++)
             {
-                if (_settings.Bonuses[count] > val)
+                if (_settings.Bonuses[i] > longestBonus)
                 {
-                    val = _settings.Bonuses[count];
+                    longestBonus = _settings.Bonuses[i];
                 }
             }
         }
-        return val;
+        return longestBonus;
     }
 
     public bool HasBonusesInList()
@@ -419,9 +419,9 @@ public class InventoryManager : Singleton<InventoryManager>
     {
         AppLovin.ShowRewardedInterstitial();
     }
-    public void PlayUnityAd(ShowOptions bleh)
+    public void PlayUnityAd(ShowOptions options)
     {
-        Advertisement.Show(null, bleh);
+        Advertisement.Show(null, options);
     }
     /// <summary>
     /// With three cards left the re-pick costs an advert; with two or one it is free. Any other
@@ -612,7 +612,7 @@ public class LocalNotificationManager : MonoBehaviour
     string locTitle;
 
     int freeGiftID;
-    int freeGiftID28;
+    int freeGiftNextDayID;
     string daysInactivity3 = "Notification_3Day";
     string daysInactivity28 = "Notification_28Day";
     string freeGiftReminder = "Notification_GiftReady";
@@ -681,12 +681,12 @@ public class LocalNotificationManager : MonoBehaviour
                 if (freeGiftID != 0)
                 {
                     SA.Common.Pattern.Singleton<UM_NotificationController>.Instance.CancelLocalNotification(freeGiftID);
-                    SA.Common.Pattern.Singleton<UM_NotificationController>.Instance.CancelLocalNotification(freeGiftID28);
+                    SA.Common.Pattern.Singleton<UM_NotificationController>.Instance.CancelLocalNotification(freeGiftNextDayID);
                 }
 
                 freeGiftID = SA.Common.Pattern.Singleton<UM_NotificationController>.Instance.ScheduleLocalNotification(locTitle, Singleton<GameManager>.Instance.LocManager.GetString(freeGiftReminder), (int)diff.TotalSeconds);
                 diff = diff.Add(new TimeSpan(1, 0, 0, 0));
-                freeGiftID28 = SA.Common.Pattern.Singleton<UM_NotificationController>.Instance.ScheduleLocalNotification(locTitle, Singleton<GameManager>.Instance.LocManager.GetString(freeGiftReminderNextDay), (int)diff.TotalSeconds);
+                freeGiftNextDayID = SA.Common.Pattern.Singleton<UM_NotificationController>.Instance.ScheduleLocalNotification(locTitle, Singleton<GameManager>.Instance.LocManager.GetString(freeGiftReminderNextDay), (int)diff.TotalSeconds);
 
             }
 
@@ -703,8 +703,8 @@ public class LocalNotificationManager : MonoBehaviour
                     SA.Common.Pattern.Singleton<UM_NotificationController>.Instance.CancelLocalNotification(PlayerPrefs.GetInt("BonusList" + j.ToString()));
                 }
                 TimeSpan bonusTime = Singleton<InventoryManager>.Instance.GetLastBonusDate().AddDays(j + 1) - DateTime.Now;
-                int bonusddwd = SA.Common.Pattern.Singleton<UM_NotificationController>.Instance.ScheduleLocalNotification(locTitle, Singleton<GameManager>.Instance.LocManager.GetString(dailyBonusMessage), (int)bonusTime.TotalSeconds);
-                PlayerPrefs.SetInt("BonusList" + j.ToString(), bonusddwd);
+                int notificationId = SA.Common.Pattern.Singleton<UM_NotificationController>.Instance.ScheduleLocalNotification(locTitle, Singleton<GameManager>.Instance.LocManager.GetString(dailyBonusMessage), (int)bonusTime.TotalSeconds);
+                PlayerPrefs.SetInt("BonusList" + j.ToString(), notificationId);
                 Debug.Log("Set up notification number " + j);
             }
         }

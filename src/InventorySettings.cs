@@ -288,16 +288,16 @@ public class InventorySettings
     /// </summary>
     public List<CardLogic.CardStats> CardsOfLevel(int level)
     {
-        List<CardLogic.CardStats> cardsToCheck = new List<CardLogic.CardStats>();
-        foreach(CardLogic.CardStats cardMap in CardLogic.CardMap.Values)
+        List<CardLogic.CardStats> cards = new List<CardLogic.CardStats>();
+        foreach(CardLogic.CardStats card in CardLogic.CardMap.Values)
         {
-            if (cardMap._unlockLevel == level)
+            if (card._unlockLevel == level)
             {
-                cardsToCheck.Add(cardMap);
+                cards.Add(card);
             }
         }
 
-        return cardsToCheck;
+        return cards;
     }
 
     public int TimesThroughGiftShop
@@ -484,24 +484,24 @@ public class InventorySettings
         for (var index = 0; index < NUM_CARDS; index++)
         {
 
-            var c = this.GetRandomCardClass();
+            var cardClass = GetRandomCardClass();
 
             extra++;
 
             // The pack must never hold the same guid twice. Stage cards and cards above the
             // player's level are kept out of the class draw.
-            var card = CardsByClass[c].Where(c_ => c_._edit!="ComingSoon").Where(c_ => !_pack.Contains(c_._guid))
-                .Where(c_=>c_._type != CardType.Stage)
-                .Where(c_=> c_._unlockLevel <= Singleton<GameManager>.Instance.PlayerLevel)
+            var card = CardsByClass[cardClass].Where(c => c._edit!="ComingSoon").Where(c => !_pack.Contains(c._guid))
+                .Where(c=>c._type != CardType.Stage)
+                .Where(c=> c._unlockLevel <= Singleton<GameManager>.Instance.PlayerLevel)
                 .OrderBy(k => UnityEngine.Random.value).FirstOrDefault();
             
             // The fallback ignores the drawn class, so an empty class pool still yields a card.
             // Starting cards stay excluded.
             if (card == null)
             {
-                card = CardLogic.Cards.Where(c_=>c_._edit!="ComingSoon").Where(c_ => c_._class != CardClass.Starting)
-                    .Where(c_ => !_pack.Contains(c_._guid))
-                    .Where(c_ => c_._unlockLevel <= Singleton<GameManager>.Instance.PlayerLevel)
+                card = CardLogic.Cards.Where(c=>c._edit!="ComingSoon").Where(c => c._class != CardClass.Starting)
+                    .Where(c => !_pack.Contains(c._guid))
+                    .Where(c => c._unlockLevel <= Singleton<GameManager>.Instance.PlayerLevel)
                     .OrderBy(k => UnityEngine.Random.value).FirstOrDefault();
             }
 

@@ -82,9 +82,9 @@ public class LighteningFX : MonoBehaviour
 	private void InitiateSound()
 	{
 		// The integer range excludes Length, so _thunderAudio must hold at least one clip.
-		int _r = Random.Range(0,_thunderAudio.Length);
-		float _p = Random.Range(0.9f,1.1f);
+		int _clipIndex = Random.Range(0,_thunderAudio.Length);
+		float _pitch = Random.Range(0.9f,1.1f);
 		
-		Singleton<AudioManager>.Instance.InstantiateAudio(_thunderAudio[_r], 1f, _p);
+		Singleton<AudioManager>.Instance.InstantiateAudio(_thunderAudio[_clipIndex], 1f, _pitch);
 	}
 }

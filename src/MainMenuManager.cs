@@ -440,15 +440,15 @@ public class MainMenuManager : MonoBehaviour {
 		SetSpriteNoSizing(playerSprite, texture);
 	}
 
-	public void SetMainBallSprite(Sprite texture) {
-		SetBallSprite(ballSprite, texture);
+	public void SetMainBallSprite(Sprite sprite) {
+		SetBallSprite(ballSprite, sprite);
 	}
 
 	// Sets the sprite and resizes it to fit the previous bounds.
-	private void SetSprite (UISprite sprite, string zeName) {
+	private void SetSprite (UISprite sprite, string spriteName) {
 		int oldWidth = sprite.width;
 		int oldHeight = sprite.height;
-		sprite.spriteName = zeName;
+		sprite.spriteName = spriteName;
 		sprite.keepAspectRatio = UIWidget.AspectRatioSource.Free;
 		sprite.MakePixelPerfect();
 		if (sprite.width >= sprite.height) {
@@ -484,9 +484,9 @@ public class MainMenuManager : MonoBehaviour {
 	/// height of 100 with a 120 tall texture gives an offset of -20, halved to -10, so both
 	/// vertical anchors become +10. Smaller textures are shifted by the full difference.
 	/// </summary>
-	private void SetBallSprite (UI2DSprite ballsprite, Sprite bleh) {
+	private void SetBallSprite (UI2DSprite ballsprite, Sprite sprite) {
 		ballsprite.height = origGraphicHeight;
-		ballSprite.sprite2D = bleh;
+		ballSprite.sprite2D = sprite;
 		int offset = ballsprite.height - (int)ballSprite.sprite2D.textureRect.height;
 		if (offset < 0) {
 			offset = (int)(offset * 0.5f);

@@ -45,11 +45,11 @@ public class PlayerCardPopulator : MonoBehaviour {
 		SetPlayerOwned(isPlayerOwned);
 	}
 
-	private IEnumerator WaitFrameThenUpdateSprite(string _psn) {
+	private IEnumerator WaitFrameThenUpdateSprite(string playerSpriteName) {
 		// Yielding 0 waits one frame, like yielding null.
 		yield return 0;
-		SetSprite(playerSprite, _psn);
-		SetSprite(largePlayerSprite, _psn);
+		SetSprite(playerSprite, playerSpriteName);
+		SetSprite(largePlayerSprite, playerSpriteName);
 	}
 
 	public void SetPlayerOwned(bool isOwned) {
@@ -75,10 +75,10 @@ public class PlayerCardPopulator : MonoBehaviour {
 	}
 
 	// Private method to set the sprite and resize it to fit the previous bounds.
-	private void SetSprite (UISprite sprite, string zeName) {
+	private void SetSprite (UISprite sprite, string spriteName) {
 		int oldWidth = sprite.width;
 		int oldHeight = sprite.height;
-		sprite.spriteName = zeName;
+		sprite.spriteName = spriteName;
 		sprite.keepAspectRatio = UIWidget.AspectRatioSource.Free;
 		sprite.MakePixelPerfect();
 		if (sprite.width >= sprite.height) {

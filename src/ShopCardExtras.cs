@@ -179,11 +179,10 @@ public class ShopCardExtras : MonoBehaviour {
         return tweenPosition;
     }
 
-    public void SetTweenTo(Vector3 newTo)
+    public void SetTweenFrom(Vector3 newFrom)
     {
-        // Sets from, not to, so the card travels from newTo back to the tween's existing end
-        // point.
-        tweenPosition.from = newTo;
+        // The card travels from newFrom back to the tween's existing end point.
+        tweenPosition.from = newFrom;
     }
 
     /// <summary>

@@ -39,20 +39,20 @@ public class UFOFlyFX : MonoBehaviour
 		{
 			float _x = -1000;
 			// The integer range excludes 2, so both sides are equally likely.
-			int _r = Random.Range(0,2);
-			if(_r==0){
+			int _side = Random.Range(0,2);
+			if(_side==0){
 				_x = 1000;					
 			}
 			
 			int _y = Random.Range(-580,580);
 			
-			float _s = 1;
+			float _scale = 1;
 			// Scale is random between 0.5 and 2, except in the LOSE state, where it stays 1.
 			if(Singleton<GameManager>.Instance.State != GameState.End){
-				_s = Random.Range(.5f,2f);
+				_scale = Random.Range(.5f,2f);
 			}
 			
-			_horizontal.localScale = new Vector3(_s,_s,_s);
+			_horizontal.localScale = new Vector3(_scale,_scale,_scale);
 			
 			Vector3 _from = new Vector3(_x, _horizontal.localPosition.y, 0);
 			Vector3 _to = new Vector3(-_x, _y, 0);			

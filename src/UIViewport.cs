@@ -26,21 +26,21 @@ public class UIViewport : MonoBehaviour
 		}
 		if (topLeft.gameObject.activeInHierarchy)
 		{
-			Vector3 vector = sourceCamera.WorldToScreenPoint(topLeft.position);
-			Vector3 vector2 = sourceCamera.WorldToScreenPoint(bottomRight.position);
+			Vector3 topLeftScreen = sourceCamera.WorldToScreenPoint(topLeft.position);
+			Vector3 bottomRightScreen = sourceCamera.WorldToScreenPoint(bottomRight.position);
 			// Viewport rect is in 0–1 screen fractions with origin at bottom-left. On a 1000×500
 			// screen, topLeft at (100,400) and bottomRight at (600,100) give x 0.1, y 0.2, width
 			// 0.5, height 0.6.
-			Rect rect = new Rect(vector.x / (float)Screen.width, vector2.y / (float)Screen.height, (vector2.x - vector.x) / (float)Screen.width, (vector.y - vector2.y) / (float)Screen.height);
+			Rect rect = new Rect(topLeftScreen.x / (float)Screen.width, bottomRightScreen.y / (float)Screen.height, (bottomRightScreen.x - topLeftScreen.x) / (float)Screen.width, (topLeftScreen.y - bottomRightScreen.y) / (float)Screen.height);
 			// Orthographic size scales with the viewport's height fraction.
-			float num = fullSize * rect.height;
+			float size = fullSize * rect.height;
 			if (rect != mCam.rect)
 			{
 				mCam.rect = rect;
 			}
-			if (mCam.orthographicSize != num)
+			if (mCam.orthographicSize != size)
 			{
-				mCam.orthographicSize = num;
+				mCam.orthographicSize = size;
 			}
 			mCam.enabled = true;
 		}

@@ -86,11 +86,11 @@ public class WindVisualController: MonoBehaviour
 
                 // Integer division drops the remainder. For wind 37, factor 5 and winder 60, the
                 // label is (420/60)x5, which is 35.
-                int _remainder = _windInt / _factor;
+                int _quotient = _windInt / _factor;
 
                 int _winder = NGUITools.RandomRange (50, 100);
 
-                int _baseWind = _remainder * _winder;
+                int _baseWind = _quotient * _winder;
 
                 windLabel.text = "(" + _baseWind + "/" + _winder + ")" + "x" + _factor;
 
