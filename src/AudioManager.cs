@@ -221,7 +221,7 @@ public class AudioManager : Singleton<AudioManager> {
 
 	public void	InstantiateAudio(AudioClip _clip)
 	{
-		GameObject	audioInstance	= (GameObject)Instantiate(_audioPrefab);
+		GameObject	audioInstance	= Instantiate(_audioPrefab);
 		AudioModule	audioInstanceAM	= audioInstance.GetComponent<AudioModule>();
 
 		audioInstanceAM._source.clip	= _clip;
@@ -230,7 +230,7 @@ public class AudioManager : Singleton<AudioManager> {
 
 	public void InstantiateAudio(AudioClip _clip, float _volume)
 	{
-		GameObject	audioInstance	= (GameObject)Instantiate(_audioPrefab);
+		GameObject	audioInstance	= Instantiate(_audioPrefab);
 		AudioModule	audioInstanceAM	= audioInstance.GetComponent<AudioModule>();
 		
 		audioInstanceAM._source.clip	= _clip;
@@ -240,7 +240,7 @@ public class AudioManager : Singleton<AudioManager> {
 
 	public void InstantiateAudio(AudioClip _clip, float _volume, float _pitch)
 	{
-		GameObject	audioInstance	= (GameObject)Instantiate(_audioPrefab);
+		GameObject	audioInstance	= Instantiate(_audioPrefab);
 		AudioModule	audioInstanceAM	= audioInstance.GetComponent<AudioModule>();
 		
 		audioInstanceAM._source.clip	= _clip;

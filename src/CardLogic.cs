@@ -54,7 +54,7 @@ public class CardLogic : MonoBehaviour
 		{
 			// Built once on first read, so later changes to Cards are not reflected. Throws if two
 			// cards share a _guid.
-			return _cardMap ?? (_cardMap = Cards.ToDictionary((CardStats k) => k._guid, (CardStats v) => v));
+			return _cardMap ?? (_cardMap = Cards.ToDictionary(k => k._guid, v => v));
 		}
 	}
 

@@ -122,7 +122,7 @@ public class CardPopulator : MonoBehaviour {
         // grey or colour every card that shares it. The copy is made once and kept on later calls.
         if (_background.material != ownBackgroundMaterial)
         {
-            _background.material = ownBackgroundMaterial = (Material)Instantiate(_background.material);
+            _background.material = ownBackgroundMaterial = Instantiate(_background.material);
         }
 
         // Stage cards keep their own material because the fade-in in Update drives "_EffectAmount"

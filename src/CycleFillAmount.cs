@@ -50,18 +50,18 @@ public class CycleFillAmount : MonoBehaviour
 
 		// fillAmount is currentTime / timeToCycle, e.g. 0.1 of 0.2 seconds gives 0.5, and it can
 		// pass 1 or drop below 0 slightly at the turns.
-		fillWidget.fillAmount = (float)(currentTime * (1.0f / timeToCycle));		
+		fillWidget.fillAmount = currentTime * (1.0f / timeToCycle);		
 
 		string timeString;
 
 		// Shows HH:MM from one hour up, MM:SS from one minute, otherwise seconds only, e.g. 1h 5m
 		// shows as "01:05".
 		if(Singleton<InventoryManager>.Instance.SaleCardCooldown.Hours >= 1)
-			timeString = string.Format ("{0:00}:{1:00}", (int)Singleton<InventoryManager>.Instance.SaleCardCooldown.Hours, (int)Singleton<InventoryManager>.Instance.SaleCardCooldown.Minutes);
+			timeString = string.Format ("{0:00}:{1:00}", Singleton<InventoryManager>.Instance.SaleCardCooldown.Hours, Singleton<InventoryManager>.Instance.SaleCardCooldown.Minutes);
 		else if(Singleton<InventoryManager>.Instance.SaleCardCooldown.Minutes >= 1)
-			timeString = string.Format ("{0:00}:{1:00}", (int)Singleton<InventoryManager>.Instance.SaleCardCooldown.Minutes, (int)Singleton<InventoryManager>.Instance.SaleCardCooldown.Seconds);
+			timeString = string.Format ("{0:00}:{1:00}", Singleton<InventoryManager>.Instance.SaleCardCooldown.Minutes, Singleton<InventoryManager>.Instance.SaleCardCooldown.Seconds);
 		else
-			timeString = string.Format ("{0:00}", (int)Singleton<InventoryManager>.Instance.SaleCardCooldown.Seconds);
+			timeString = string.Format ("{0:00}", Singleton<InventoryManager>.Instance.SaleCardCooldown.Seconds);
 
 		timerLabel.text = timeString;
 	}

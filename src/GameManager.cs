@@ -899,11 +899,9 @@ public class GameManager : Singleton<GameManager> {
     /// </summary>
     public void AddXP()
     {
-        int num;
+        Experience++;
 
-        Experience = num = Experience + 1;
-
-        if (num >= NextLevel)
+        if (Experience >= NextLevel)
         {
             LastLevel = 0;
             // Uses the pre-increment PlayerLevel as the index, so at level 3 the next threshold
@@ -1540,7 +1538,7 @@ public class GameManager : Singleton<GameManager> {
 		if (playSound) {
 			if (isThisAChallengeGame) {
 				PlaySession.SendEvent(new Dictionary<string, float>{
-					{"highscorechallenge", (float) (Singleton<ScoreManager>.Instance.CrossBarHits)}
+					{"highscorechallenge", Singleton<ScoreManager>.Instance.CrossBarHits}
 				});
 				PlaySession.End();
 			}

@@ -93,7 +93,7 @@ public class GiftCountFX : MonoBehaviour
       showHandTappy = false;
 		UpdateText();
 	}
-    System.Collections.IEnumerator WaitASecThenChangeColour()
+    IEnumerator WaitASecThenChangeColour()
     {
         yield return new WaitForSeconds(0.2f);
 

@@ -663,7 +663,7 @@ public class GiftShopUI : MonoBehaviour
             {
                 if (product.id == "giftpick2")
                 {
-                    secondIAPLabel.text = Singleton<GameManager>.Instance.LocManager.GetFormattedString("Message_PickAnotherForIAP1", product.LocalizedPrice.ToString()); ;
+                    secondIAPLabel.text = Singleton<GameManager>.Instance.LocManager.GetFormattedString("Message_PickAnotherForIAP1", product.LocalizedPrice.ToString());
                 }
             }
         }

@@ -52,9 +52,7 @@ public class InputController : MonoBehaviour
     {
         float ratio = targetPower / maxPower;
         aimForThis.transform.localPosition = new Vector3(aimForThis.transform.localPosition.x, barFillAmount.GetComponent<UIWidget>().height * ratio);
-        float fillAmount = currentPower;
-        fillAmount -= 0.05f;
-        barFillAmount.value = fillAmount;
+        barFillAmount.value = currentPower - 0.05f;
     }
 
 	/// <summary>
@@ -70,9 +68,7 @@ public class InputController : MonoBehaviour
     {
         float distance = Mathf.Abs((Input.mousePosition - _startPosition).magnitude);
 
-        float ratio = distance / (Screen.height - TopPadding - BottomPadding);
-
-        return ratio;
+        return distance / (Screen.height - TopPadding - BottomPadding);
     }
 
     public float GetPowerRatio(int difficulty, float minPower)
@@ -160,7 +156,7 @@ public class InputController : MonoBehaviour
 
             if (_minUIPower > 0.2f)
             {
-                float sideSpin = ((Vector2)Input.mousePosition - (Vector2)_startPosition).x / ((float)Screen.width * 0.5f);
+                float sideSpin = ((Vector2)Input.mousePosition - (Vector2)_startPosition).x / (Screen.width * 0.5f);
                 if (Mathf.Abs(_minPower - 1) < 0.02f)
                     _minPower = 1;
                 Singleton<GameManager>.Instance.Fire(_minPower, sideSpin);

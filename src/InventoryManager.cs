@@ -293,8 +293,7 @@ public class InventoryManager : Singleton<InventoryManager>
 
     public bool PickCard(string id)
     {
-        bool val = _settings.PickCard(id);
-        return val;
+        return _settings.PickCard(id);
     }
 
     /// <summary>

@@ -479,14 +479,10 @@ public class InventorySettings
 
         _pack = new List<string>();
 
-        int extra = 0;
-
         for (var index = 0; index < NUM_CARDS; index++)
         {
 
             var cardClass = GetRandomCardClass();
-
-            extra++;
 
             // The pack must never hold the same guid twice. Stage cards and cards above the
             // player's level are kept out of the class draw.

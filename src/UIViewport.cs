@@ -20,7 +20,7 @@ public class UIViewport : MonoBehaviour
 	}
 	private void LateUpdate()
 	{
-		if (!(topLeft != null) || !(bottomRight != null))
+		if (topLeft == null || bottomRight == null)
 		{
 			return;
 		}
@@ -31,7 +31,7 @@ public class UIViewport : MonoBehaviour
 			// Viewport rect is in 0–1 screen fractions with origin at bottom-left. On a 1000×500
 			// screen, topLeft at (100,400) and bottomRight at (600,100) give x 0.1, y 0.2, width
 			// 0.5, height 0.6.
-			Rect rect = new Rect(topLeftScreen.x / (float)Screen.width, bottomRightScreen.y / (float)Screen.height, (bottomRightScreen.x - topLeftScreen.x) / (float)Screen.width, (topLeftScreen.y - bottomRightScreen.y) / (float)Screen.height);
+			Rect rect = new Rect(topLeftScreen.x / Screen.width, bottomRightScreen.y / Screen.height, (bottomRightScreen.x - topLeftScreen.x) / Screen.width, (topLeftScreen.y - bottomRightScreen.y) / Screen.height);
 			// Orthographic size scales with the viewport's height fraction.
 			float size = fullSize * rect.height;
 			if (rect != mCam.rect)
