@@ -85,11 +85,11 @@ public class AdManager : Singleton<AdManager> {
 		bool	firstGameCriteria	= _settings.GameCount == 1;
 		// An ad becomes due again five games after the last one: with LastGameAd 3, GameCount must
 		// reach 8.
-		bool	gamesSinceLastAd	= _settings.LastGameAd + 5 <= _settings.GameCount;
-		bool	tooManyAds			= _settings.AdCount >= 2;
+		bool	gamesSinceLastAd	= _settings.LastGameAd + Constants.AD_GAMECOUNT <= _settings.GameCount;
+		bool	tooManyAds			= _settings.AdCount >= Constants.AD_SESSIONCOUNT;
 		// True while lifetime shots are at most three above the count at the last ad, which blocks
 		// an offer.
-		bool	shotsSinceLastAd	= _settings.LastShotAd + 3 >= GameManager.Instance.LifetimeShots;
+		bool	shotsSinceLastAd	= _settings.LastShotAd + Constants.AD_SHOTCOUNT >= GameManager.Instance.LifetimeShots;
 
 		_callback = callback;
 		bool	adIsAvailable = false;

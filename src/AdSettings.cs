@@ -49,7 +49,7 @@ public class AdSettings
         {
             // Only views from the last six hours (360 minutes) count. A view from 6h01m ago is
             // dropped.
-            AdTimes = AdTimes.Where(t => (DateTime.Now - t.ViewTimestamp).TotalMinutes < 360).ToList();
+            AdTimes = AdTimes.Where(t => (DateTime.Now - t.ViewTimestamp).TotalMinutes < Constants.AD_SESSION_DURATION).ToList();
             return AdTimes.Count();
         }
     }
@@ -61,7 +61,7 @@ public class AdSettings
     {
         // Old entries are removed again before writing, so the saved string contains only recent
         // views.
-        AdTimes = AdTimes.Where(t => (DateTime.Now - t.ViewTimestamp).TotalMinutes < 360).ToList();
+        AdTimes = AdTimes.Where(t => (DateTime.Now - t.ViewTimestamp).TotalMinutes < Constants.AD_SESSION_DURATION).ToList();
         
         // The list must be turned into a string before ToJson, because JsonUtility does not
         // serialise the List.

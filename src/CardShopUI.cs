@@ -208,8 +208,8 @@ public class CardShopUI : MonoBehaviour
                     if (_Common._INVENTORY != null && Logic.Cards.Count > cardID)
                     {
                         // A collider is enabled so the card can be tapped when it is owned, is
-                        // Default class (0), or is the sale card while available.
-                        if (_Common._INVENTORY.IsOwned(Logic.Cards[cardID]._guid) || (int)Logic.Cards[cardID]._class == 0 || Singleton<InventoryManager>.Instance.SaleCard != null && _Common._INVENTORY.SaleCard._guid == Logic.Cards[cardID]._guid && Singleton<InventoryManager>.Instance.SaleCardAvailable)
+                        // Starting class, or is the sale card while available.
+                        if (_Common._INVENTORY.IsOwned(Logic.Cards[cardID]._guid) || Logic.Cards[cardID]._class == CardClass.Starting || Singleton<InventoryManager>.Instance.SaleCard != null && _Common._INVENTORY.SaleCard._guid == Logic.Cards[cardID]._guid && Singleton<InventoryManager>.Instance.SaleCardAvailable)
                         {
                             BoxCollider _bc = newCardGO.GetComponent<BoxCollider>();
                             _bc.enabled = true;
@@ -239,7 +239,7 @@ public class CardShopUI : MonoBehaviour
                                     _ballToScrollTo = _sceneCards[cardID - numberOfRewards];
                                 }
 
-                                if (_Common._INVENTORY.IsOwned(Logic.Cards[cardID]._guid) || (int)Logic.Cards[cardID]._class == 0)
+                                if (_Common._INVENTORY.IsOwned(Logic.Cards[cardID]._guid) || Logic.Cards[cardID]._class == CardClass.Starting)
                                 {
                                     ballsOwned++;
                                 }
@@ -260,7 +260,7 @@ public class CardShopUI : MonoBehaviour
                                     _playerToScrollTo = _sceneCards[cardID - numberOfRewards];
                                 }
 
-                                if (_Common._INVENTORY.IsOwned(Logic.Cards[cardID]._guid) || (int)Logic.Cards[cardID]._class == 0)
+                                if (_Common._INVENTORY.IsOwned(Logic.Cards[cardID]._guid) || Logic.Cards[cardID]._class == CardClass.Starting)
                                 {
                                     charsOwned++;
                                 }
@@ -280,7 +280,7 @@ public class CardShopUI : MonoBehaviour
                                     _stadiumToScrollTo = _sceneCards[cardID - numberOfRewards];
                                 }
 
-                                if (_Common._INVENTORY.IsOwned(Logic.Cards[cardID]._guid) || (int)Logic.Cards[cardID]._class == 0)
+                                if (_Common._INVENTORY.IsOwned(Logic.Cards[cardID]._guid) || Logic.Cards[cardID]._class == CardClass.Starting)
                                 {
                                     stagesOwned++;
                                 }

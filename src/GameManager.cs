@@ -47,8 +47,8 @@ public class GameManager : Singleton<GameManager> {
 	[SerializeField]
 	private TweenPosition introAnim2;
 
-	private int _difficulty = 3;
-	private float _maxPower = 60f;
+	private int _difficulty = Constants.DEFAULT_DIFFICULTY;
+	private float _maxPower = Constants.MAX_POWER;
 
 	public int[] LevelXPList = new int[22];
 	public int MostRecentAwardedStars;
@@ -410,7 +410,7 @@ public class GameManager : Singleton<GameManager> {
 		_chicken.Reset();
 		
 		
-		inputController.DrawPowerBar(0f, 0f, 60f, 0f, 0f);
+		inputController.DrawPowerBar(0f, 0f, Constants.MAX_POWER, 0f, 0f);
 
         Singleton<AudioManager>.Instance.Play("main_menu_soundtrack", AudioType.Music, 0.5f, 1f);
 		mainMenuManager.mainMenuMainPanel.alpha = 1f;
@@ -537,14 +537,14 @@ public class GameManager : Singleton<GameManager> {
         Time.timeScale = 1f;
         _football.Mass = 1f;
         _football.Bounciness = 0.5f;
-		MIN_WIND = 0f;
-		MAX_WIND = 10f;
-		AIM_TIME = 700f;
-        CHANCE_TO_STREAK = 0.002f;
-        CHANCE_TO_CHICKEN = 0.01f;
-		PLAYER_HEIGHT = 2f;
-		PLAYER_FOV = 60f;
-        PLAYER_DISTANCE = 4f;
+		MIN_WIND = Constants.MIN_WIND;
+		MAX_WIND = Constants.MAX_WIND;
+		AIM_TIME = Constants.AIM_TIME;
+        CHANCE_TO_STREAK = Constants.CHANCE_TO_STREAK;
+        CHANCE_TO_CHICKEN = Constants.CHANCE_TO_CHICKEN;
+		PLAYER_HEIGHT = Constants.PLAYER_HEIGHT;
+		PLAYER_FOV = Constants.PLAYER_FOV;
+        PLAYER_DISTANCE = Constants.PLAYER_DISTANCE;
 		CHANCE_TO_BIGCHICKEN = 0.0f;
         isMouseShowing = false;
         playExplosionEffect = false;
@@ -620,8 +620,8 @@ public class GameManager : Singleton<GameManager> {
                 break;
 
                 case InventoryManager.MODIFIERS.windy:
-                    MAX_WIND = 16f;
-                    MIN_WIND = 3f;
+                    MAX_WIND = Constants.TORNADO_MAX_WIND;
+                    MIN_WIND = Constants.TORNADO_MIN_WIND;
                 break;
                     
                 case InventoryManager.MODIFIERS.bullettime:
@@ -772,15 +772,15 @@ public class GameManager : Singleton<GameManager> {
                 break;
 
                 case InventoryManager.MODIFIERS.giant:
-                    PLAYER_FOV = 80;
-                    PLAYER_HEIGHT = 6;
-                    PLAYER_DISTANCE = 8;
+                    PLAYER_FOV = Constants.GIANT_FOV;
+                    PLAYER_HEIGHT = Constants.GIANT_HEIGHT;
+                    PLAYER_DISTANCE = Constants.GIANT_DISTANCE;
                 break;
 
                 case InventoryManager.MODIFIERS.tiny:
-                    PLAYER_FOV = 40;
-                    PLAYER_HEIGHT = 0.5f;
-                    PLAYER_DISTANCE = 2f;
+                    PLAYER_FOV = Constants.FLEA_FOV;
+                    PLAYER_HEIGHT = Constants.FLEA_HEIGHT;
+                    PLAYER_DISTANCE = Constants.FLEA_DISTANCE;
                 break;
 
                 case InventoryManager.MODIFIERS.cows:
@@ -1030,11 +1030,11 @@ public class GameManager : Singleton<GameManager> {
 	{
 		float maximumProbability = 80;
 
-		float probability = ((Football._positions.Count - Football._eligiblePositions.Count) * (maximumProbability / Football._positions.Count) + 15.0f);
+		float probability = ((Football._positions.Count - Football._eligiblePositions.Count) * (maximumProbability / Football._positions.Count) + Constants.MIN_CHANCE_TO_FREEZE);
 
 		// Random.Range with ints excludes the upper bound, so this draws 1..100 inclusive and
 		// compares it against the percentage.
-		if (ShotsTaken >= 8 && UnityEngine.Random.Range(1, 101) <= probability && !_frozenInSession)
+		if (ShotsTaken >= Constants.MIN_FREEZE_SHOTS && UnityEngine.Random.Range(1, 101) <= probability && !_frozenInSession)
 		{
 			StartCoroutine(FreezeCR());
 			return true;
@@ -1089,7 +1089,7 @@ public class GameManager : Singleton<GameManager> {
                 // LoadModifiers can also set it.
                 _bottomStarFill.value = (_starPower / 100f);
 
-                yield return new WaitForSeconds(0.15f);
+                yield return new WaitForSeconds(Constants.STARBAR_INTERVAL);
             }
         }
     }
@@ -1112,7 +1112,7 @@ public class GameManager : Singleton<GameManager> {
 		yield return new WaitWhile(() => Football.Active && !Football.Finished);
 
 		// WAIT for time to freeze
-		yield return new WaitForSeconds(0.8f*Time.timeScale);
+		yield return new WaitForSeconds(Constants.FREEZE_TIME*Time.timeScale);
 
 		// TIMEOUT
 		uiController.TransitionCrossbar(false);
@@ -1180,7 +1180,7 @@ public class GameManager : Singleton<GameManager> {
                     Mouse.Spawn();
                 }
 
-                yield return new WaitForSeconds(1f);
+                yield return new WaitForSeconds(Constants.AI_INTERVAL);
             }
         }
     }
@@ -1339,7 +1339,7 @@ public class GameManager : Singleton<GameManager> {
 		Vector3 kDir = Singleton<GameManager>.Instance.Football.GetKickVector(powerRatio, adjustmentRatio);
 		// Action cam is only considered for shots within 20 units of goal. The ActionCam property
 		// further requires power within 10% of full and aim adjustment under 0.2.
-		_actionCam = Football.DistanceToGoal < 20f;
+		_actionCam = Football.DistanceToGoal < Constants.MIN_CHASE_DISTANCE;
 		// Action camera replaces main game cam
 		if (!_actionCam) {
 			_cameraController.Chase();
@@ -1574,7 +1574,7 @@ public class GameManager : Singleton<GameManager> {
 
 		}
 
-		inputController.DrawPowerBar(0f, 0f, 60f, 0f, 0f);
+		inputController.DrawPowerBar(0f, 0f, Constants.MAX_POWER, 0f, 0f);
 	}
 
 

@@ -81,7 +81,7 @@ public class InputController : MonoBehaviour
 
         float powerRatio = ratio / targetRatio;
 
-        for (int i = 0; i < Mathf.Max(0, 3 - difficulty) + 1; i++)
+        for (int i = 0; i < Mathf.Max(0, Constants.MAX_DIFFICULTY - difficulty) + 1; i++)
             powerRatio = Mathf.Sqrt(powerRatio);
 
         powerRatio = Mathf.Max(minPower, powerRatio);
@@ -142,22 +142,22 @@ public class InputController : MonoBehaviour
 
         if (Singleton<GameManager>.Instance.State == GameState.Aiming && Input.GetMouseButton(0))
         {
-            _minUIPower = GetUIRatio(Singleton<GameManager>.Instance.Difficulty, 0.2f);
-            _minPower = GetPowerRatio(Singleton<GameManager>.Instance.Difficulty, 0.2f);
+            _minUIPower = GetUIRatio(Singleton<GameManager>.Instance.Difficulty, Constants.MIN_POWER);
+            _minPower = GetPowerRatio(Singleton<GameManager>.Instance.Difficulty, Constants.MIN_POWER);
             DrawPowerBar(_minUIPower, TargetPower, MaxPower, _minPower, _minUIPower);
         }
 
         TimeSpan dragTime = DateTime.Now - _dragStart;
-        if (Singleton<GameManager>.Instance.State == GameState.Aiming && (!Input.GetMouseButton(0) || dragTime.TotalMilliseconds > GameManager.AIM_TIME - Singleton<GameManager>.Instance.Difficulty * 50 || previousYTouchPos > Input.mousePosition.y))
+        if (Singleton<GameManager>.Instance.State == GameState.Aiming && (!Input.GetMouseButton(0) || dragTime.TotalMilliseconds > GameManager.AIM_TIME - Singleton<GameManager>.Instance.Difficulty * Constants.AIM_SCALE_FACTOR || previousYTouchPos > Input.mousePosition.y))
         {
-            _minPower = GetPowerRatio(Singleton<GameManager>.Instance.Difficulty, 0.2f);
-            _minUIPower = GetUIRatio(Singleton<GameManager>.Instance.Difficulty, 0.2f);
+            _minPower = GetPowerRatio(Singleton<GameManager>.Instance.Difficulty, Constants.MIN_POWER);
+            _minUIPower = GetUIRatio(Singleton<GameManager>.Instance.Difficulty, Constants.MIN_POWER);
             DrawPowerBar(_minUIPower, TargetPower, MaxPower, _minPower, _minUIPower);
 
             if (_minUIPower > 0.2f)
             {
                 float sideSpin = ((Vector2)Input.mousePosition - (Vector2)_startPosition).x / (Screen.width * 0.5f);
-                if (Mathf.Abs(_minPower - 1) < 0.02f)
+                if (Mathf.Abs(_minPower - 1) < Constants.PERFECT_BUFFER)
                     _minPower = 1;
                 Singleton<GameManager>.Instance.Fire(_minPower, sideSpin);
             }

@@ -541,7 +541,7 @@ public class InventorySettings
         // _firstDraw becomes true only in PickCard. Until then every pack contains Farmer Jack.
         if(!_firstDraw)
         {
-            for(int i = 0;i<4;i++)
+            for(int i = 0;i<NUM_CARDS;i++)
             {
                 if(CardLogic.CardMap[_pack[i]]._name == "Farmer Jack")
                 {

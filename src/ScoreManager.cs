@@ -253,7 +253,7 @@ public class ScoreManager : Singleton<ScoreManager>
     {
         if (numStars != 0)
         {
-            int mult = OnFire ? 2 : 1;
+            int mult = OnFire ? Constants.ONFIRE_MULTIPLIER : 1;
             _settings.Stars += numStars * mult;
             _settings.Save();
 
@@ -315,7 +315,7 @@ public class ScoreManager : Singleton<ScoreManager>
         powerRatio = 1f - Mathf.Abs(1f - powerRatio);
         adjustmentRatio = 1f - Mathf.Abs(1f - adjustmentRatio);
 
-        int mult = OnFire ? 2 : 1;
+        int mult = OnFire ? Constants.ONFIRE_MULTIPLIER : 1;
         _settings.Stars += numStars * mult;
         _settings.Score += Mathf.RoundToInt(distance);
         _settings.CrossBarHits += 1;
