@@ -64,8 +64,8 @@ public class CardPopulator : MonoBehaviour {
             stageSilhouette.gameObject.SetActive(false);
         }
 
-        // The first material seen is kept, because line 112 later clears _graphic.material on
-        // non-stage cards.
+        // The first material seen is kept, because the non-stage branch below clears
+        // _graphic.material.
         if (originalGraphicMaterial == null)
         {
             originalGraphicMaterial = _graphic.material;

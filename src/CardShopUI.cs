@@ -611,7 +611,7 @@ public class CardShopUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Default-class cards use the common background. Any other class not listed returns null.
+    /// Starting-class cards use the common background. Any other class not listed returns null.
     /// </summary>
     public Sprite GetCardBackground(CardClass _class)
     {
